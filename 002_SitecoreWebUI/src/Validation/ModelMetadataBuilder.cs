@@ -1,0 +1,73 @@
+namespace Sitecore.Web.UI.Validation
+{
+    using System;
+    using System.Diagnostics.CodeAnalysis;
+    using System.Web;
+    using Sitecore.Diagnostics;
+    using System.Web.Mvc;
+
+    public static class ModelMetadataBuilder
+  {
+    /// <summary>
+    /// Resolves property metadata, preferring a value posted into viewData over the cached metadata
+    /// built from the model.
+    /// </summary>
+    [SuppressMessage("Sitecore.Guidelines", "EmptyCatchBlockRule:EmptyCatchBlockRuleId", Justification = "GUIDELINES: Avoid empty catch blocks")]
+    public static ModelMetadata GetMetadata(string property, ViewDataDictionary viewData)
+    {
+      Assert.ArgumentNotNullOrEmpty(property, "property");
+      Assert.ArgumentNotNull(viewData, "viewData");
+      Assert.ArgumentNotNull(viewData.Model, "viewData.ModelSet");
+
+      // The key is present only when ModelValidatorManager copied a posted form value into the
+      // view data.
+      if (viewData.ContainsKey(property))
+      {
+        try
+        {
+          var provider = ModelMetadataProviders.Current;
+          // An empty posted string is passed as null, so validators treat a blank field as having
+          // no value.
+          Func<object> valueAccessor = () => !string.IsNullOrEmpty((string)viewData[property]) ? viewData[property] : null;
+          return provider.GetMetadataForProperty(valueAccessor, viewData.Model.GetType(), property);
+        }
+        catch
+        {
+        }
+      }
+
+      return GetCachedModelMetadata(
+        viewData.Model,
+        property,
+        () => ModelMetadata.FromStringExpression(property, viewData));
+    }
+
+    private static ModelMetadata GetCachedModelMetadata(object model, string property, Func<ModelMetadata> defaultValue)
+    {
+      // The key is "metadata-{model type}-{property}", e.g. "metadata-My.Model-Title", so the
+      // cache is per type and property, not per instance.
+      var key = string.Join("-", new[] { "metadata", model.GetType().ToString(), property });
+
+      if (HttpContext.Current != null)
+      {
+        // If the factory throws, nothing is stored and the cast below returns null for this
+        // request.
+        if (HttpContext.Current.Cache[key] == null)
+        {
+          try
+          {
+            HttpContext.Current.Cache[key] = defaultValue();
+          }
+          catch
+          {
+          }
+        }
+
+        return (ModelMetadata)HttpContext.Current.Cache[key];
+      }
+
+      // With no HTTP context the metadata is built fresh on every call and is never cached.
+      return defaultValue();
+    }
+  }
+}
