@@ -114,7 +114,7 @@ namespace Sitecore.EmailCampaign.UpgradeTool
             {
                 foreach (MessageItem mo in messageObjects.Where(m => m != null))
                 {
-                    if (ID.IsNullOrEmpty(mo.CampaignId))
+                    if (Sitecore.Data.ID.IsNullOrEmpty(mo.CampaignId))
                         continue;
                     var campaign = new ItemUtilExt().GetItem(mo.CampaignId);
                     if (campaign == null)

@@ -1,0 +1,21 @@
+// Stand-in for the email module's item helpers over the content database.
+using Sitecore.Configuration;
+using Sitecore.Data;
+using Sitecore.Data.Items;
+using Sitecore.Sites;
+
+namespace Sitecore.Modules.EmailCampaign.Core
+{
+    public class ItemUtilExt
+    {
+        public static SiteContext GetContentSite()
+        {
+            return new SiteContext(Factory.GetDatabase("master"));
+        }
+
+        public Item GetItem(ID id)
+        {
+            return GetContentSite().ContentDatabase.GetItem(id);
+        }
+    }
+}
