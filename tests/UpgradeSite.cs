@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Web;
+using System.Xml.Linq;
 using Sitecore.EmailCampaign.UpgradeTool.UI;
 
 namespace Tests
@@ -10,25 +11,34 @@ namespace Tests
     /// </summary>
     public static class UpgradeSite
     {
+        private static readonly string Root = AppDomain.CurrentDomain.BaseDirectory;
+
         public static string ContentFile
         {
-            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data", "content.xml"); }
+            get { return Path.Combine(Root, "App_Data", "content.xml"); }
         }
 
         public static string ShippedContentFile
         {
-            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "upgrade-content.xml"); }
+            get { return Path.Combine(Root, "site-data", "content.xml"); }
         }
 
         public static string Log
         {
-            get { return File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data", "log.txt")); }
+            get { return File.ReadAllText(Path.Combine(Root, "App_Data", "log.txt")); }
+        }
+
+        public static XElement Lists
+        {
+            get { return XDocument.Load(Path.Combine(Root, "App_Data", "lists.xml")).Root; }
         }
 
         public static void ResetData()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(ContentFile));
-            File.Copy(ShippedContentFile, ContentFile, true);
+            Directory.CreateDirectory(Path.Combine(Root, "App_Data"));
+            foreach (string file in Directory.GetFiles(Path.Combine(Root, "site-data")))
+                File.Copy(file, Path.Combine(Root, "App_Data", Path.GetFileName(file)), true);
+            File.Delete(Path.Combine(Root, "App_Data", "lists.xml"));
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 // Stand-in for the email module's item helpers over the content database.
-using Sitecore.Configuration;
 using Sitecore.Data;
 using Sitecore.Data.Items;
 using Sitecore.Sites;
@@ -10,7 +9,7 @@ namespace Sitecore.Modules.EmailCampaign.Core
     {
         public static SiteContext GetContentSite()
         {
-            return new SiteContext(Factory.GetDatabase("master"));
+            return new SiteContext(Configuration.Factory.GetDatabase("master"));
         }
 
         public Item GetItem(ID id)

@@ -1,6 +1,7 @@
 // Stand-in for the email module's message, over its content item.
 using Sitecore.Data;
 using Sitecore.Data.Items;
+using Sitecore.Modules.EmailCampaign.Core;
 
 namespace Sitecore.Modules.EmailCampaign.Messages
 {
@@ -21,6 +22,16 @@ namespace Sitecore.Modules.EmailCampaign.Messages
         public string Name
         {
             get { return InnerItem.Name; }
+        }
+
+        public TargetAudience TargetAudience
+        {
+            get { return Factory.Instance.GetTargetAudienceRepository().GetTargetAudience(InnerItem["Target Audience"]); }
+        }
+
+        public RecipientManager RecipientManager
+        {
+            get { return new RecipientManager(InnerItem); }
         }
 
         public ID CampaignId

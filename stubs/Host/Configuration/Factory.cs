@@ -38,6 +38,12 @@ namespace Sitecore.Configuration
             });
         }
 
+        internal static void ClearDatabaseCaches()
+        {
+            foreach (var database in Databases.Values)
+                database.ClearCache();
+        }
+
         /// <summary>
         /// A path relative to the application's root (the site root, or a test's output folder).
         /// </summary>

@@ -22,9 +22,12 @@ namespace Sitecore.Data
         {
             Name = name;
             this.path = path;
+            DataManager = new DataManager(this);
         }
 
         public string Name { get; private set; }
+
+        public DataManager DataManager { get; private set; }
 
         internal object SyncRoot
         {
@@ -63,6 +66,14 @@ namespace Sitecore.Data
         public Item[] SelectItems(string query)
         {
             return Document.XPathSelectElements(ToXPath(query)).Select(e => new Item(e, this)).ToArray();
+        }
+
+        internal void ClearCache()
+        {
+            lock (SyncRoot)
+            {
+                document = null;
+            }
         }
 
         internal void Save()

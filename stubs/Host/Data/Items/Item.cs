@@ -1,5 +1,7 @@
 // Stand-in for the CMS host's item: one <item> element of the content file of its database.
+using System;
 using System.Linq;
+using Sitecore.Data.Fields;
 using System.Xml.Linq;
 
 namespace Sitecore.Data.Items
@@ -18,6 +20,11 @@ namespace Sitecore.Data.Items
         public Database Database { get; private set; }
 
         public ItemEditing Editing { get; private set; }
+
+        public FieldCollection Fields
+        {
+            get { return new FieldCollection(this); }
+        }
 
         public ID ID
         {
@@ -115,9 +122,13 @@ namespace Sitecore.Data.Items
             IsEditing = true;
         }
 
+        /// <summary>
+        /// Saves the item with its __Updated statistic set to now.
+        /// </summary>
         public bool EndEdit()
         {
             IsEditing = false;
+            item[FieldIDs.Updated] = DateTime.UtcNow.ToString("yyyyMMddTHHmmssZ");
             item.Save();
             return true;
         }

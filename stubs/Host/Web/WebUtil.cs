@@ -1,0 +1,26 @@
+// Stand-in for the CMS host's web helpers.
+using System;
+using System.Collections.Specialized;
+using System.Web;
+
+namespace Sitecore.Web
+{
+    public static class WebUtil
+    {
+        /// <summary>
+        /// "a=1&amp;b=%7B2%7D&amp;c" gives a=1, b={2} and an empty c.
+        /// </summary>
+        public static NameValueCollection ParseUrlParameters(string parameters)
+        {
+            var result = new NameValueCollection();
+            foreach (string pair in (parameters ?? string.Empty).Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int equals = pair.IndexOf('=');
+                string key = HttpUtility.UrlDecode(equals < 0 ? pair : pair.Substring(0, equals));
+                result[key] = equals < 0 ? string.Empty : HttpUtility.UrlDecode(pair.Substring(equals + 1));
+            }
+
+            return result;
+        }
+    }
+}
