@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
-# Starts a site on 127.0.0.1: ./run-site.sh [upgrade] [port]
+# Starts a site on 127.0.0.1: ./run-site.sh [upgrade|example] [port]
 #   upgrade  the upgrade tool (001_*/src), the default
+#   example  the controls library's example (002_*/example)
 # WebForms pages are served by fastcgi-mono-server4 behind nginx; Ctrl+C stops both.
 set -euo pipefail
 cd "$(dirname "$0")"
@@ -8,6 +9,7 @@ site=${1:-upgrade}
 port=${2:-8080}
 case "$site" in
   upgrade) root=$(pwd)/001_SitecoreEmailCampaignUpgradeTool/src; project=$root/UpgradeTool.csproj ;;
+  example) root=$(pwd)/002_SitecoreWebUI/example; project=$root/Example.csproj ;;
   *) echo "unknown site: $site" >&2; exit 2 ;;
 esac
 need=""
@@ -17,7 +19,7 @@ command -v nginx >/dev/null || need="$need nginx-light"
 if [ -n "$need" ]; then
   apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need
 fi
-dotnet build "$project" -nologo -v q
+[ -n "${NO_BUILD:-}" ] || dotnet build "$project" -nologo -v q
 fcgi_port=$((port + 1000))
 run=$(mktemp -d)
 cat > "$run/nginx.conf" <<CONF

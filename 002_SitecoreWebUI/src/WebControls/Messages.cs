@@ -5,6 +5,7 @@ namespace Sitecore.Web.UI.WebControls
   using System.Diagnostics.CodeAnalysis;
   using System.Web;
   using System.Web.UI;
+  using System.Web.UI.WebControls;
   using Sitecore.Diagnostics;
   using Sitecore.Serialization;
   using Sitecore.Sites;

@@ -10,7 +10,6 @@ namespace Sitecore.Web.UI.WebControls
   using System.Web.UI.HtmlControls;
   using Sitecore.Configuration;
   using Sitecore.Diagnostics;
-  using Sitecore.Diagnostics.PerformanceCounters;
   using Sitecore.Globalization;
   using Sitecore.Security;
   using Sitecore.Security.Accounts;

@@ -229,7 +229,7 @@ namespace Sitecore.Web.UI.WebControls
 
     /// <summary>Initializes the specified page.</summary>
     /// <param name="page">The page.</param>
-    public static void Initialize(Page page)
+    public static void Initialize(this Page page)
     {
       // Page.Items acts as a per-request flag, so the PreLoad handler is attached only once.
       if (page != null && (page.Items[typeof(ScriptManagerExtensions)] == null))

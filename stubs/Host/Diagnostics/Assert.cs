@@ -11,6 +11,24 @@ namespace Sitecore.Diagnostics
                 throw new ArgumentNullException(argumentName);
         }
 
+        public static void ArgumentNotNullOrEmpty(string argument, string argumentName)
+        {
+            if (string.IsNullOrEmpty(argument))
+                throw new ArgumentException("Null or empty", argumentName);
+        }
+
+        public static void ArgumentCondition(bool condition, string argumentName, string message)
+        {
+            if (!condition)
+                throw new ArgumentException(message, argumentName);
+        }
+
+        public static void IsTrue(bool condition, string message)
+        {
+            if (!condition)
+                throw new InvalidOperationException(message);
+        }
+
         public static void IsNotNull(object value, string message)
         {
             if (value == null)

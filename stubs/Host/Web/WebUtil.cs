@@ -8,6 +8,19 @@ namespace Sitecore.Web
     public static class WebUtil
     {
         /// <summary>
+        /// The page that serves the current request, or null.
+        /// </summary>
+        public static System.Web.UI.Page CurrentPage
+        {
+            get { return HttpContext.Current == null ? null : HttpContext.Current.Handler as System.Web.UI.Page; }
+        }
+
+        public static string GetRawUrl()
+        {
+            return HttpContext.Current == null ? string.Empty : HttpContext.Current.Request.RawUrl;
+        }
+
+        /// <summary>
         /// "a=1&amp;b=%7B2%7D&amp;c" gives a=1, b={2} and an empty c.
         /// </summary>
         public static NameValueCollection ParseUrlParameters(string parameters)

@@ -7,14 +7,14 @@ namespace Sitecore.Serialization
     /// <summary>
     /// Serialize/deserialize helper for Speak
     /// </summary>
-    public class JsonConvert
+    public static class JsonConvert
     {
         /// <summary>
         /// Serializes the object to JSON.
         /// </summary>
         /// <param name="obj">The object.</param>
         /// <returns>Serialized object</returns>
-        public static string ToJson(object obj)
+        public static string ToJson(this object obj)
         {
             // A null argument is serialized as the empty string, so the output is "" in quotes
             // rather than null. Null-valued properties are left out entirely.
@@ -28,7 +28,7 @@ namespace Sitecore.Serialization
         /// <param name="json">The json string.</param>
         /// <param name="throwOnError">If true - throw exception on error.</param>
         /// <returns>Deserialized object</returns>
-        public static T ParseJson<T>(string json, bool throwOnError = false)
+        public static T ParseJson<T>(this string json, bool throwOnError = false)
         {
             // An empty string is parsed only when throwOnError is true, so that the parser's error
             // reaches the caller. Otherwise it returns default(T) without parsing.

@@ -17,7 +17,7 @@ namespace Sitecore.Speak.Extensions
         /// <returns>
         /// The enumerated type value either represented by the input string, or the default value
         /// </returns>
-        public static T FromString<T>(string value, T defaultValue)
+        public static T FromString<T>(this string value, T defaultValue)
         {
             // Only enum member names are accepted, compared case-insensitively; a numeric string
             // such as "1" or a null value yields defaultValue. For example, FromString("RED",

@@ -1,0 +1,11 @@
+// Stand-in for the CMS host's string extensions.
+namespace Sitecore.StringExtensions
+{
+    public static class StringExtensions
+    {
+        public static string FormatWith(this string format, params object[] args)
+        {
+            return string.Format(format, args);
+        }
+    }
+}

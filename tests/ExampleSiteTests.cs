@@ -1,0 +1,72 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The library's partial pages, notifications and message box, through its example page.
+    /// </summary>
+    [Collection("example site")]
+    public class ExampleSiteTests
+    {
+        private readonly ExampleSite site;
+
+        public ExampleSiteTests(ExampleSite site)
+        {
+            this.site = site;
+        }
+
+        [Fact]
+        public void PartialPageRequestGetsTheUpdatedControlsAndStartupScriptsAsJson()
+        {
+            var response = site.PostBack("Save", true);
+            var json = JObject.Parse(response.Content.ReadAsStringAsync().Result);
+
+            Assert.Equal("application/json", response.Content.Headers.ContentType.MediaType);
+            Assert.Equal("<span id=\"Status\">Saved</span>", (string)json["controls"]["Status"]);
+            Assert.StartsWith("<input value=", (string)json["controls"]["__EVENTVALIDATION"]);
+            Assert.Contains(json["scripts"], s => ((string)s).StartsWith("$(\"#Notifications\").notification("));
+        }
+
+        [Fact]
+        public void NormalPostBackRendersThePage()
+        {
+            string html = site.PostBack("Save").Content.ReadAsStringAsync().Result;
+
+            Assert.Contains("<span id=\"Status\">Saved</span>", html);
+            Assert.DoesNotContain("\"controls\"", html);
+        }
+
+        [Fact]
+        public void RedirectDuringJsonRequestComesBackAsScript()
+        {
+            var response = site.PostBack("Leave", true);
+
+            Assert.Equal(200, (int)response.StatusCode);
+            Assert.Equal("{\"scripts\":[\"window.location.href='/Default.aspx?left=1'\"]}", response.Content.ReadAsStringAsync().Result);
+            Assert.Equal(302, (int)site.PostBack("Leave").StatusCode);
+        }
+
+        [Fact]
+        public void MessagesAreSentToTheFormWithTheirTypes()
+        {
+            string html = site.PostBack("Notify").Content.ReadAsStringAsync().Result;
+
+            Assert.Contains("$(\"#MainForm\").triggerHandler(\"messagesend\",{\"text\":\"The list was saved.\",\"type\":\"info\"});", html);
+            Assert.Contains("$(\"#MainForm\").triggerHandler(\"messagesend\",{\"text\":\"Two items have no title.\",\"type\":\"warning\"});", html);
+        }
+
+        [Fact]
+        public void ConfirmAsksFirstAndActsOnTheAnswer()
+        {
+            string asked = site.PostBack("Delete").Content.ReadAsStringAsync().Result;
+
+            Assert.Contains("require([\"sc.popupdialog\"],function(){$.confirm(\"Delete the item?\",{\"yes\":\"Yes\",\"no\":\"No\"}).done(function(v){", asked);
+            Assert.Contains("__doPostBack('Delete', '')", asked);
+            Assert.Contains("<span id=\"Status\">Nothing done yet</span>", asked);
+            Assert.Contains("<span id=\"Status\">Deleted</span>", site.PostBack("Delete", false, "__CONFIRM", "Yes").Content.ReadAsStringAsync().Result);
+            Assert.Contains("<span id=\"Status\">Kept</span>", site.PostBack("Delete", false, "__CONFIRM", "garbled").Content.ReadAsStringAsync().Result);
+        }
+    }
+}
