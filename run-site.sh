@@ -16,6 +16,7 @@ need=""
 command -v mono >/dev/null || need="$need mono-complete"
 command -v fastcgi-mono-server4 >/dev/null || need="$need mono-fastcgi-server4"
 command -v nginx >/dev/null || need="$need nginx-light"
+[ -e /usr/lib/mono/4.5/System.Web.Mvc.dll ] || need="$need libmono-system-web-mvc3.0-cil"
 if [ -n "$need" ]; then
   apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need
 fi

@@ -68,5 +68,21 @@ namespace Tests
             Assert.Contains("<span id=\"Status\">Deleted</span>", site.PostBack("Delete", false, "__CONFIRM", "Yes").Content.ReadAsStringAsync().Result);
             Assert.Contains("<span id=\"Status\">Kept</span>", site.PostBack("Delete", false, "__CONFIRM", "garbled").Content.ReadAsStringAsync().Result);
         }
+    
+        [Fact]
+        public void FieldsCarryTheirClientRulesAndPostbacksCheckTheValues()
+        {
+            string page = site.PostBack("Check", false, "ProductTitle", "", "Quantity", "500").Content.ReadAsStringAsync().Result;
+
+            Assert.Contains("data-val-required=\"Title is required\"", page);
+            Assert.Contains("data-val-length=\"Title is at most 20 characters long\" ", page);
+            Assert.Contains("data-val-regex-pattern=\"^[A-Z].*\"", page);
+            Assert.Contains("data-val-notequal=\"Give the product a name\"", page);
+            Assert.Contains("data-val-custom-fn=\"noDigits\"", page);
+            Assert.Contains("data-val-range-max=\"100\"", page);
+            Assert.Contains("<span id=\"CheckResult\">Title is required; Quantity is between 1 and 100</span>", page);
+            Assert.Contains("<span id=\"CheckResult\">Give the product a name</span>", site.PostBack("Check", false, "ProductTitle", "New product", "Quantity", "5").Content.ReadAsStringAsync().Result);
+            Assert.Contains("<span id=\"CheckResult\">Valid</span>", site.PostBack("Check", false, "ProductTitle", "Chair", "Quantity", "5").Content.ReadAsStringAsync().Result);
+        }
     }
 }

@@ -11,6 +11,13 @@
     <asp:Button ID="Save" runat="server" Text="Save" OnClick="Save_Click" UseSubmitBehavior="false" />
     <asp:Button ID="Leave" runat="server" Text="Leave" OnClick="Leave_Click" UseSubmitBehavior="false" />
     <p><asp:Label ID="Status" runat="server" Text="Nothing done yet" /></p>
+    <fieldset>
+      <legend>Product</legend>
+      Title <asp:TextBox ID="ProductTitle" runat="server" Text="New product" />
+      Quantity <asp:TextBox ID="Quantity" runat="server" Text="1" />
+      <asp:Button ID="Check" runat="server" Text="Check" OnClick="Check_Click" UseSubmitBehavior="false" />
+      <asp:Label ID="CheckResult" runat="server" />
+    </fieldset>
   </form>
 </body>
 </html>

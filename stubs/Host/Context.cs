@@ -16,6 +16,11 @@ namespace Sitecore
             get { return HttpContext.Current != null ? HttpContext.Current.Items : threadItems ?? (threadItems = new System.Collections.Hashtable()); }
         }
 
+        public static Data.Database ContentDatabase
+        {
+            get { return Configuration.Factory.GetDatabase("master"); }
+        }
+
         public static Item Item
         {
             get { return Items["sc_item"] as Item; }

@@ -3,6 +3,12 @@ namespace Sitecore
 {
     public static class MainUtil
     {
+        public static int GetInt(object value, int defaultValue)
+        {
+            int result;
+            return int.TryParse(System.Convert.ToString(value), out result) ? result : defaultValue;
+        }
+
         /// <summary>
         /// "true"/"false" (any case), "1"/"0" or "yes"/"no"; anything else gives the default.
         /// </summary>

@@ -16,6 +16,7 @@ namespace Sitecore.Web.UI.Validation
     {
       this.ruleExtractors = new List<IClientRuleExtractor>
         {
+          new RequiredRule(),
           new NotEqualRule(),
           new RegularExpressionRule(),
           new CustomRule(),

@@ -65,7 +65,7 @@ namespace Sitecore.Web.UI.Validation
       // The display name is prepended as the first token, followed by the rule's parameter values,
       // for example {0} is the display name and {1} the first parameter.
       return ClientValidationAdapterFactory.Instance.GetClientValidationRules(this.Validator)
-          .ForEach(r => r.ErrorMessage = r.ErrorMessage.TranslateWithTokens(r.ValidationParameters.Values.Prepend(this.DisplayName)));
+          .ForEach(r => r.ErrorMessage = r.ErrorMessage.TranslateWithTokens(Sitecore.Utils.EnumerableExtensions.Prepend(r.ValidationParameters.Values, this.DisplayName)));
     }
 
     public void Validate()

@@ -32,7 +32,7 @@ namespace Sitecore.Web.UI.Validation
           return Enumerable.Empty<string>();
         }
 
-        return this.validationResults.Select(v => v.Message.TranslateWithTokens(this.validator.GetClientValidationRules().Where(r => r.ErrorMessage == v.Message).Select(r => r.ValidationParameters.Values).First().Prepend(this.DisplayName)));
+        return this.validationResults.Select(v => v.Message.TranslateWithTokens(Sitecore.Utils.EnumerableExtensions.Prepend(this.validator.GetClientValidationRules().Where(r => r.ErrorMessage == v.Message).Select(r => r.ValidationParameters.Values).First(), this.DisplayName)));
       }
     }
 
@@ -69,7 +69,7 @@ namespace Sitecore.Web.UI.Validation
 
       // Tokens get the display name first, then parameter values in dictionary order, e.g. "{0}
       // max {1}" with name "Title" and 50 becomes "Title max 50".
-      rules.ForEach(r => r.ErrorMessage = r.ErrorMessage.TranslateWithTokens(r.ValidationParameters.Values.Prepend(this.DisplayName)));
+      rules.ForEach(r => r.ErrorMessage = r.ErrorMessage.TranslateWithTokens(Sitecore.Utils.EnumerableExtensions.Prepend(r.ValidationParameters.Values, this.DisplayName)));
       
       return rules;
     }

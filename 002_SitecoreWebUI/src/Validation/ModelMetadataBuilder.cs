@@ -26,9 +26,9 @@ namespace Sitecore.Web.UI.Validation
         try
         {
           var provider = ModelMetadataProviders.Current;
-          // An empty posted string is passed as null, so validators treat a blank field as having
-          // no value.
-          Func<object> valueAccessor = () => !string.IsNullOrEmpty((string)viewData[property]) ? viewData[property] : null;
+          // A missing posted value is passed as an empty string, which the validators treat as no
+          // value; a null model would fail the validation context that every validator builds.
+          Func<object> valueAccessor = () => viewData[property] ?? string.Empty;
           return provider.GetMetadataForProperty(valueAccessor, viewData.Model.GetType(), property);
         }
         catch

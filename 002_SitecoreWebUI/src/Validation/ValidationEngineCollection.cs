@@ -8,7 +8,7 @@ namespace Sitecore.Web.UI.Validation
     /// <summary>
     /// Gathers validators from every engine in order; an engine that returns null adds nothing.
     /// </summary>
-    public IEnumerable<IValidator> GetValidators<TModel>(TModel model, string propertyName, string controlToValidate) where TModel : class
+    public IEnumerable<IValidator> GetValidators<TModel>(TModel model, string propertyName, string controlToValidate = null) where TModel : class
     {
       var validators = new List<IValidator>();
 

@@ -97,7 +97,7 @@ namespace Sitecore.Web.UI.Validation
     public IEnumerable<ClientValidationRule> GetClientValidationRules()
     {
       return ClientValidationAdapterFactory.Instance.GetClientValidationRules(Validator)
-          .ForEach(r => r.ErrorMessage = r.ErrorMessage.TranslateWithTokens(r.ValidationParameters.Values.Prepend(this.DisplayName)));
+          .ForEach(r => r.ErrorMessage = r.ErrorMessage.TranslateWithTokens(Sitecore.Utils.EnumerableExtensions.Prepend(r.ValidationParameters.Values, this.DisplayName)));
     }
 
     public void Validate()

@@ -5,6 +5,7 @@ namespace Sitecore.Web.UI.WebControls
     using Sitecore.Diagnostics;
     using StringExtensions;
     using Sitecore.Web.UI.Validation;
+    using IValidator = Sitecore.Web.UI.Validation.IValidator;
     using Extensions;
 
     public class ValidateHelper

@@ -15,6 +15,11 @@ namespace Sitecore.Web
             get { return HttpContext.Current == null ? null : HttpContext.Current.Handler as System.Web.UI.Page; }
         }
 
+        public static string GetFormValue(string name)
+        {
+            return HttpContext.Current == null ? null : HttpContext.Current.Request.Form[name];
+        }
+
         public static string GetRawUrl()
         {
             return HttpContext.Current == null ? string.Empty : HttpContext.Current.Request.RawUrl;

@@ -15,6 +15,19 @@ namespace Sitecore.Data.Fields
 
         public Item Item { get; private set; }
 
+        public string Name
+        {
+            get { return Item.FieldAttribute(ID, "name"); }
+        }
+
+        /// <summary>
+        /// The validators of the field in this item: '|'-separated IDs of validation rule items.
+        /// </summary>
+        public string Validators
+        {
+            get { return Item.FieldAttribute(ID, "validators"); }
+        }
+
         public string Value
         {
             get { return Item[ID]; }
@@ -33,6 +46,18 @@ namespace Sitecore.Data.Fields
         public Field this[ID fieldId]
         {
             get { return new Field(fieldId, item); }
+        }
+
+        /// <summary>
+        /// The field of that name, or null where the item has none.
+        /// </summary>
+        public Field this[string fieldName]
+        {
+            get
+            {
+                string id = item.FieldIdOf(fieldName);
+                return id == null ? null : new Field(new ID(id), item);
+            }
         }
     }
 }

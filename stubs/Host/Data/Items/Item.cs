@@ -72,6 +72,18 @@ namespace Sitecore.Data.Items
             set { SetField("id", fieldId, value); }
         }
 
+        internal string FieldAttribute(ID fieldId, string attribute)
+        {
+            var field = FieldElement("id", fieldId, false);
+            return field == null ? null : (string)field.Attribute(attribute);
+        }
+
+        internal string FieldIdOf(string fieldName)
+        {
+            var field = FieldElement("name", fieldName, false);
+            return field == null ? null : (string)field.Attribute("id");
+        }
+
         private void SetField(string key, object keyValue, string value)
         {
             lock (Database.SyncRoot)

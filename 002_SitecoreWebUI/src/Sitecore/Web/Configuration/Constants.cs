@@ -10,5 +10,15 @@ namespace Sitecore.Web.Configuration
     /// partial-page request sends back.
     /// </summary>
     public const string UpdateControlsAttributeKey = "data-update-controls";
+
+    /// <summary>
+    /// The start of the cache keys of an item field's validators.
+    /// </summary>
+    public const string ItemValidatorsPrefix = "itemvalidators_";
+
+    /// <summary>
+    /// The Text field of the host's validation rule items.
+    /// </summary>
+    public static readonly Sitecore.Data.ID ValidatorTextFieldId = new Sitecore.Data.ID("{A3F9C5E2-7B41-4D8A-9E16-2C5B7D0F3A91}");
   }
 }
