@@ -134,10 +134,22 @@ namespace Sitecore.Web.UI
       return condition == null || condition(body) ? this.Option(name, Function(body, parameters), null, true) : this;
     }
 
-    public ScriptBuilder StartArray()
+    /// <summary>
+    /// Starts an array: with a name, as an option of the current options object.
+    /// </summary>
+    public ScriptBuilder StartArray(string name = null)
     {
-      this.script.Append('[');
-      this.closers.Push("]");
+      if (name != null)
+      {
+        this.Option(name, "[", null, true);
+        this.closers.Push("]}");
+      }
+      else
+      {
+        this.script.Append('[');
+        this.closers.Push("]");
+      }
+
       this.state = ScriptBuilderStates.Array;
       return this;
     }
@@ -145,9 +157,10 @@ namespace Sitecore.Web.UI
     public ScriptBuilder EndArray()
     {
       this.CloseObject();
-      Assert.IsTrue(this.closers.Count > 0 && this.closers.Peek() == "]", "No array is open");
-      this.script.Append(this.closers.Pop());
-      this.state = ScriptBuilderStates.Argument;
+      Assert.IsTrue(this.closers.Count > 0 && this.closers.Peek().StartsWith("]"), "No array is open");
+      bool named = this.closers.Pop() != "]";
+      this.script.Append(']');
+      this.state = named ? ScriptBuilderStates.Option : ScriptBuilderStates.Argument;
       this.emptyArgument = false;
       return this;
     }

@@ -3,6 +3,17 @@ namespace Sitecore
 {
     public static class MainUtil
     {
+        /// <summary>
+        /// A physical path under the application's root as the virtual path, such as /media;
+        /// any other path as it is, with forward slashes.
+        /// </summary>
+        public static string UnmapPath(string path)
+        {
+            string root = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+            string result = path.StartsWith(root) ? path.Substring(root.Length) : path;
+            return result.Replace('\\', '/');
+        }
+
         public static int GetInt(object value, int defaultValue)
         {
             int result;

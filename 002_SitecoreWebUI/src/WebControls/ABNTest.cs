@@ -12,7 +12,6 @@ using Sitecore.StringExtensions;
 using Sitecore.Web.Configuration;
 using Sitecore.Web.UI.WebControls.Extensions;
 using Sitecore.Utils;
-using Sitecore.Utils.TestingUtil;
 
 namespace Sitecore.Web.UI.WebControls
 {

@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using Sitecore.Globalization;
 using Sitecore.Serialization;
 using Sitecore.StringExtensions;
-using Sitecore.Utils.Extensions;
 using Sitecore.Web.UI.WebControls.Extensions;
 using Sitecore.Diagnostics;
 

@@ -1,8 +1,8 @@
 using System.Web.UI;
 using Sitecore.Diagnostics;
 using Sitecore.Utils;
-using Sitecore.Web.Serialization;
 using Sitecore.Web.UI.Validation;
+using ValidatorCollection = Sitecore.Web.UI.Validation.ValidatorCollection;
 using System.ComponentModel;
 
 namespace Sitecore.Web.UI.WebControls

@@ -521,7 +521,7 @@ namespace Sitecore.Web.UI.WebControls
       {
         // Empty entries are removed, so an empty sort column shifts the fields. "0,,asc" gives two
         // fields and restores nothing. Page size always comes from the request's "rows".
-        var properties = this.Settings.Split(',', StringSplitOptions.RemoveEmptyEntries);
+        var properties = this.Settings.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         if (properties.Length > 2)
         {
           this.RestoreParameters(properties[0] ?? this.Page.Request["page"], this.Page.Request["rows"], properties[1] ?? this.Page.Request["sidx"], properties[2] ?? this.Page.Request["sord"] ?? "asc");

@@ -91,7 +91,7 @@ namespace Sitecore.Web.UI.WebControls
 
         // A Sitecore ID keeps only its bare GUID form, so the keys and the validators never see
         // the braces.
-        if (!String.IsNullOrEmpty(value) && ID.IsID(value))
+        if (!String.IsNullOrEmpty(value) && Sitecore.Data.ID.IsID(value))
         {
           value = value.Trim('{', '}');
         }

@@ -3,6 +3,7 @@ using System.Web.UI;
 using Sitecore.Data.Items;
 using Sitecore.Diagnostics;
 using Sitecore.Web.UI.Validation;
+using ValidatorCollection = Sitecore.Web.UI.Validation.ValidatorCollection;
 using Sitecore.Web.UI.WebControls.Specialized;
 
 namespace Sitecore.Web.UI.WebControls

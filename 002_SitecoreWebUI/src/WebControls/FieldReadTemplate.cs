@@ -11,8 +11,6 @@ using Sitecore.Utils;
 using Sitecore.Web.UI.WebControls.Specialized;
 using Microsoft.Security.Application;
 using System.Linq;
-using Sitecore.Data.Templates;
-using Sitecore.Data.Managers;
 
 #endregion
 

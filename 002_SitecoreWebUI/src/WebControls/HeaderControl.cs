@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Web.UI;
 using System.Web.UI.WebControls;
 using Sitecore.Diagnostics;
 using Sitecore.Utils;

@@ -15,7 +15,7 @@ namespace Sitecore.Web.UI.WebControls
   {
     #region Public properties
 
-    public Message Message { get; set; }
+    public Sheer.Message Message { get; set; }
 
     protected string Name { get; private set; }
 
@@ -82,7 +82,7 @@ namespace Sitecore.Web.UI.WebControls
 
     #region Private methods
 
-    private static Command GetCommand(Message message)
+    private static Command GetCommand(Sheer.Message message)
     {
       Assert.ArgumentNotNull(message, "message");
       if (message != null)
@@ -92,11 +92,11 @@ namespace Sitecore.Web.UI.WebControls
       return null;
     }
 
-    private static Message GetMessage(string name)
+    private static Sheer.Message GetMessage(string name)
     {
-      if (!string.IsNullOrEmpty(name) && Message.IsMessage(name))
+      if (!string.IsNullOrEmpty(name) && Sheer.Message.IsMessage(name))
       {
-        return Message.Parse(null, name);
+        return Sheer.Message.Parse(null, name);
       }
       return null;
     }
@@ -118,7 +118,7 @@ namespace Sitecore.Web.UI.WebControls
       };
     }
 
-    private CommandContext GetContext(Message message)
+    private CommandContext GetContext(Sheer.Message message)
     {
       Assert.ArgumentNotNull(message, "message");
       // Commands run against the current context item, with the message arguments as parameters.

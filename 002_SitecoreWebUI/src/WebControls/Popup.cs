@@ -112,7 +112,7 @@ namespace Sitecore.Web.UI.WebControls
       set
       {
         // Null becomes empty before translating, so Title is never null after a set.
-        this.title = StringExtensions.Translate(value ?? string.Empty, new object[0]);
+        this.title = Sitecore.Utils.StringExtensions.Translate(value ?? string.Empty, new object[0]);
       }
     }
 

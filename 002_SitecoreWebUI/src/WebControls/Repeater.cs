@@ -9,6 +9,7 @@ namespace Sitecore.Web.UI.WebControls
   using System.Text;
   using System.Text.RegularExpressions;
   using System.Web.UI;
+  using System.Web.UI.WebControls;
   using Newtonsoft.Json;
   using Newtonsoft.Json.Linq;
   using Sitecore.Diagnostics;

@@ -1,11 +1,7 @@
 namespace Sitecore.Web.UI.WebControls
 {
   using Newtonsoft.Json;
-  using Sitecore.Analytics.Core;
-  using Sitecore.Analytics.Model.Predicate;
-  using Sitecore.Data.Predicates;
   using Sitecore.Diagnostics;
-  using Sitecore.Extensions.EnumerableExtensions;
   
   /// <summary>
   /// Serializer that reports its predicate language as "Sitecore"; all other behavior comes from

@@ -3,7 +3,6 @@
 namespace Sitecore.Web.UI.WebControls
 {
   using Newtonsoft.Json;
-  using Sitecore.Analytics.Model.Predicate;
   
   /// <summary>
   /// Pairs a title with a predicate; the JSON names "title" and "exps" are what client scripts

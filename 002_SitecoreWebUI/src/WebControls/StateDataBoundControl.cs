@@ -4,7 +4,6 @@ using System.Web.UI.HtmlControls;
 using Sitecore;
 using Sitecore.Diagnostics;
 using Sitecore.Web.UI.WebControls.Extensions;
-using Sitecore.Web.UI.XmlControls;
 
 namespace Sitecore.Web.UI.WebControls
 {
@@ -13,7 +12,6 @@ namespace Sitecore.Web.UI.WebControls
   using System.Web.UI;
   using System.Web.UI.WebControls;
   using Sitecore.Diagnostics;
-  using Sitecore.Extensions.StringExtensions;
   using Sitecore.Globalization;
   using Sitecore.Serialization;
   using Sitecore.StringExtensions;

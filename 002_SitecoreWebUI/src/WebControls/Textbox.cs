@@ -6,6 +6,8 @@ namespace Sitecore.Web.UI.WebControls
   using Sitecore.Web.UI.HtmlControls;
   using System.Web.UI;
   using System.Web.UI.WebControls;
+  using Sitecore.Web.UI.WebControls.Specialized;
+  using IFieldControl = Sitecore.Web.UI.WebControls.Specialized.IFieldControl;
 
   [FieldControl("text"), FieldControl("memo", TextBoxMode.MultiLine), FieldControl("*"), FieldControl("Password", TextBoxMode.Password), ValidationProperty("Text"), FieldControl("Single-Line Text"), FieldControl("Multi-Line Text", TextBoxMode.MultiLine)]
   public class Textbox : TextBox, IFieldControl

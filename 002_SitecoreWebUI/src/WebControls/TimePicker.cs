@@ -1,4 +1,5 @@
 using System.Web.UI;
+using Sitecore.Web.UI.WebControls.Specialized;
 
 namespace Sitecore.Web.UI.WebControls
 {

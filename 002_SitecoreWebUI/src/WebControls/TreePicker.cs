@@ -5,6 +5,7 @@ namespace Sitecore.Web.UI.WebControls
   using System.Web.UI;
   using Sitecore.Data;
   using Sitecore.Data.Items;
+  using Sitecore.Web.UI.WebControls.Specialized;
 
   [FieldControl("reference"), FieldControl("tree"), FieldControl("droptree"), FieldControl("ParentID")]
   public class TreePicker : ComboBox, IFieldControl, INamingContainer

@@ -57,6 +57,14 @@ namespace Sitecore.Configuration
     {
         private static readonly Lazy<XDocument> Config = new Lazy<XDocument>(() => XDocument.Load(Factory.MapPath("web.config")));
 
+        public static class HtmlEditor
+        {
+            public static string DefaultProfile
+            {
+                get { return GetSetting("HtmlEditor.DefaultProfile", "/sitecore/system/Settings/Html Editor Profiles/Rich Text Default"); }
+            }
+        }
+
         public static string GetSetting(string name, string defaultValue = "")
         {
             return Read("appSettings", name) ?? defaultValue;

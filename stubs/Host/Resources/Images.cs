@@ -7,7 +7,7 @@ namespace Sitecore.Resources
     {
         public static string GetThemedImageSource(string path, ImageDimension dimension)
         {
-            string size = dimension.ToString().Substring(2);
+            string size = dimension == ImageDimension.Large ? "128x128" : dimension.ToString().Substring(2);
             return string.IsNullOrEmpty(path) ? string.Empty : "/sitecore/shell/themes/standard/" + path.Replace("/16x16/", "/" + size + "/");
         }
     }
@@ -20,6 +20,7 @@ namespace Sitecore.Web.UI
         id16x16,
         id24x24,
         id32x32,
-        id48x48
+        id48x48,
+        Large
     }
 }

@@ -4,6 +4,14 @@ using System;
 
 namespace Sitecore.SecurityModel
 {
+    public class SecurityEnabler : SecurityDisabler
+    {
+        public SecurityEnabler()
+            : base(false)
+        {
+        }
+    }
+
     public class SecurityDisabler : IDisposable
     {
         [ThreadStatic]
@@ -12,9 +20,14 @@ namespace Sitecore.SecurityModel
         private readonly bool previous;
 
         public SecurityDisabler()
+            : this(true)
+        {
+        }
+
+        protected SecurityDisabler(bool disable)
         {
             previous = disabled;
-            disabled = true;
+            disabled = disable;
         }
 
         public static bool CurrentValue

@@ -20,6 +20,17 @@ namespace Sitecore.Web
             return HttpContext.Current == null ? null : HttpContext.Current.Request.Form[name];
         }
 
+        public static string GetQueryString(string name)
+        {
+            return HttpContext.Current == null ? string.Empty : HttpContext.Current.Request.QueryString[name] ?? string.Empty;
+        }
+
+        public static void RemoveSessionValue(string key)
+        {
+            if (HttpContext.Current != null && HttpContext.Current.Session != null)
+                HttpContext.Current.Session.Remove(key);
+        }
+
         public static string GetRawUrl()
         {
             return HttpContext.Current == null ? string.Empty : HttpContext.Current.Request.RawUrl;

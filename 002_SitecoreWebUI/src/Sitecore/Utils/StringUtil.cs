@@ -2,6 +2,14 @@ namespace Sitecore.Utils
 {
   public static class StringUtil
   {
+    /// <summary>
+    /// The text with each line break, whether \r\n, \n or \r, written as \r\n.
+    /// </summary>
+    public static string FixNewline(string text)
+    {
+      return text == null ? null : System.Text.RegularExpressions.Regex.Replace(text, "\r\n|\n|\r", "\r\n");
+    }
+
     public static string EnsureEndWithSemiColon(this string script)
     {
       return string.IsNullOrEmpty(script) || script.TrimEnd().EndsWith(";") ? script : script + ";";

@@ -103,7 +103,7 @@ namespace Sitecore.Web.UI.WebControls.Specialized
                 DateTime result;
                 // When the text does not match DateFormat, the parse fails and DateTime.MinValue
                 // is returned instead of an error.
-                DateTime.TryParseExact(this.Text, this.DateFormat, Context.Culture.DateTimeFormat, DateTimeStyles.None, out result);
+                DateTime.TryParseExact(this.Text, this.DateFormat, Sitecore.Context.Culture.DateTimeFormat, DateTimeStyles.None, out result);
                 return result;
             }
             set
@@ -230,7 +230,7 @@ namespace Sitecore.Web.UI.WebControls.Specialized
             {
                 // The profile culture is read only for authenticated users; any failure falls back
                 // to the thread's current format.
-                DateTimeFormatInfo info = (Context.User.IsAuthenticated ? Context.User.Profile.Culture : Context.Culture).DateTimeFormat;
+                DateTimeFormatInfo info = (Sitecore.Context.User.IsAuthenticated ? Sitecore.Context.User.Profile.Culture : Sitecore.Context.Culture).DateTimeFormat;
                 return info;
             }
             catch { }
@@ -241,7 +241,7 @@ namespace Sitecore.Web.UI.WebControls.Specialized
         {
             try
             {
-                string result = (Context.User.IsAuthenticated ? Context.User.Profile.Culture : Context.Culture).TwoLetterISOLanguageName;
+                string result = (Sitecore.Context.User.IsAuthenticated ? Sitecore.Context.User.Profile.Culture : Sitecore.Context.Culture).TwoLetterISOLanguageName;
                 // English maps to an empty region key, which selects the datepicker's default
                 // regional settings.
                 if (result != "en")

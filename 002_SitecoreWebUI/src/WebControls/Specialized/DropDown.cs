@@ -3,7 +3,7 @@ using Sitecore.Utils;
 
 namespace Sitecore.Web.UI.WebControls.Specialized
 {
-    [FieldControl("Droplink", new[] { "ID" })]
+    [FieldControl("Droplink", "ID")]
     [FieldControl("Droplist")]
     public class DropDown : ListControl
     {

@@ -13,7 +13,7 @@ namespace Sitecore.Web.UI.WebControls.Specialized
     /// </summary>
     [FieldControl("Grouped Droplink")]
     [FieldControl("Grouped Droplist", "Name")]
-    public class GroupedChoice : ListControl
+    public class GroupedChoice : Sitecore.Web.UI.WebControls.ListControl
     {
         #region Constructors and Destructors
 

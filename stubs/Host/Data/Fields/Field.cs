@@ -28,6 +28,22 @@ namespace Sitecore.Data.Fields
             get { return Item.FieldAttribute(ID, "validators"); }
         }
 
+        /// <summary>
+        /// The field's type, from the "type" attribute of its element.
+        /// </summary>
+        public string Type
+        {
+            get { return Item.FieldAttribute(ID, "type"); }
+        }
+
+        /// <summary>
+        /// The field's source, from the "source" attribute of its element.
+        /// </summary>
+        public string Source
+        {
+            get { return Item.FieldAttribute(ID, "source"); }
+        }
+
         public string Value
         {
             get { return Item[ID]; }

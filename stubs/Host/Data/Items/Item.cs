@@ -34,6 +34,72 @@ namespace Sitecore.Data.Items
         public string Name
         {
             get { return (string)element.Attribute("name"); }
+            set { element.SetAttributeValue("name", value); }
+        }
+
+        public string DisplayName
+        {
+            get { return string.IsNullOrEmpty(this["__DisplayName"]) ? Name : this["__DisplayName"]; }
+        }
+
+        public ID ParentID
+        {
+            get { return Parent == null ? ID.Null : Parent.ID; }
+        }
+
+        /// <summary>
+        /// The "templateid" attribute where the content file gives one.
+        /// </summary>
+        public ID TemplateID
+        {
+            get { return ID.IsID((string)element.Attribute("templateid")) ? new ID((string)element.Attribute("templateid")) : ID.Null; }
+        }
+
+        public ItemVersion Version
+        {
+            get { return new ItemVersion(); }
+        }
+
+        public Globalization.Language Language
+        {
+            get { return Context.Language; }
+        }
+
+        public ItemAppearance Appearance
+        {
+            get { return new ItemAppearance(this); }
+        }
+
+        public ItemPath Paths
+        {
+            get { return new ItemPath(this); }
+        }
+
+        public bool HasChildren
+        {
+            get { return element.Elements("item").Any(); }
+        }
+
+        public void MoveTo(Item destination)
+        {
+            lock (Database.SyncRoot)
+            {
+                element.Remove();
+                destination.element.Add(element);
+            }
+
+            Save();
+        }
+
+        /// <summary>
+        /// Edits the item in one BeginEdit/EndEdit.
+        /// </summary>
+        public Item Edit(Action<Item> action)
+        {
+            Editing.BeginEdit();
+            action(this);
+            Editing.EndEdit();
+            return this;
         }
 
         public string TemplateName
@@ -46,9 +112,14 @@ namespace Sitecore.Data.Items
             get { return element.Parent == null ? null : new Item(element.Parent, Database); }
         }
 
-        public Item[] Children
+        public ChildList Children
         {
-            get { return element.Elements("item").Select(e => new Item(e, Database)).ToArray(); }
+            get { return new ChildList(element.Elements("item").Select(e => new Item(e, Database))); }
+        }
+
+        internal XElement Element
+        {
+            get { return element; }
         }
 
         /// <summary>
@@ -121,6 +192,7 @@ namespace Sitecore.Data.Items
     public class ItemEditing
     {
         private readonly Item item;
+        private XElement original;
 
         public ItemEditing(Item item)
         {
@@ -132,6 +204,20 @@ namespace Sitecore.Data.Items
         public void BeginEdit()
         {
             IsEditing = true;
+            original = new XElement(item.Element);
+        }
+
+        /// <summary>
+        /// Takes back the changes made since BeginEdit.
+        /// </summary>
+        public void CancelEdit()
+        {
+            IsEditing = false;
+            if (original == null)
+                return;
+            item.Element.ReplaceAttributes(original.Attributes());
+            item.Element.Elements("field").Remove();
+            item.Element.AddFirst(original.Elements("field"));
         }
 
         /// <summary>
@@ -143,6 +229,68 @@ namespace Sitecore.Data.Items
             item[FieldIDs.Updated] = DateTime.UtcNow.ToString("yyyyMMddTHHmmssZ");
             item.Save();
             return true;
+        }
+    }
+
+    public class ChildList : System.Collections.Generic.List<Item>
+    {
+        public ChildList(System.Collections.Generic.IEnumerable<Item> items)
+            : base(items)
+        {
+        }
+
+        /// <summary>
+        /// The child of that name, or null.
+        /// </summary>
+        public Item this[string name]
+        {
+            get { return this.FirstOrDefault(child => child.Name == name); }
+        }
+    }
+
+    public class ItemPath
+    {
+        private readonly Item item;
+
+        public ItemPath(Item item)
+        {
+            this.item = item;
+        }
+
+        public string FullPath
+        {
+            get { return item.Parent == null ? "/" + item.Name : item.Parent.Paths.FullPath + "/" + item.Name; }
+        }
+
+        /// <summary>
+        /// The IDs from the root to the item, such as /{ROOT-ID}/{PARENT-ID}/{ITEM-ID}.
+        /// </summary>
+        public string LongID
+        {
+            get { return (item.Parent == null ? string.Empty : item.Parent.Paths.LongID) + "/" + item.ID; }
+        }
+    }
+
+    public class ItemAppearance
+    {
+        private readonly Item item;
+
+        public ItemAppearance(Item item)
+        {
+            this.item = item;
+        }
+
+        public string Icon
+        {
+            get { return item["__Icon"]; }
+        }
+    }
+
+    public class ItemVersion
+    {
+        public int Number
+        {
+            get { return 1; }
         }
     }
 }

@@ -20,11 +20,42 @@ namespace Sitecore.Resources.Media
 
     public static class MediaManager
     {
+        private static readonly MediaProvider provider = new MediaProvider();
+
+        public static MediaProvider Provider
+        {
+            get { return provider; }
+        }
+
         public static string GetMediaUrl(MediaItem item, MediaUrlOptions options)
         {
             string url = "/~/media/" + item.ID.Guid.ToString("N").ToUpperInvariant() + ".ashx";
             string query = (options.Thumbnail ? "&thn=1" : string.Empty) + (options.Height > 0 ? "&h=" + options.Height : string.Empty) + (options.UseDefaultIcon ? "&dmc=1" : string.Empty);
             return query.Length == 0 ? url : url + "?" + query.Substring(1);
+        }
+    }
+}
+
+namespace Sitecore.Resources.Media
+{
+    public class MediaProvider
+    {
+        public MediaProvider()
+        {
+            Config = new MediaConfig();
+        }
+
+        public MediaConfig Config { get; private set; }
+    }
+
+    /// <summary>
+    /// The URL prefixes of media links: the "Media.MediaLinkPrefixes" setting, '|'-separated.
+    /// </summary>
+    public class MediaConfig
+    {
+        public string[] MediaPrefixes
+        {
+            get { return Configuration.Settings.GetSetting("Media.MediaLinkPrefixes", "~/media|-/media").Split(new[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries); }
         }
     }
 }

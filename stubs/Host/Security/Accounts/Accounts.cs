@@ -10,13 +10,18 @@ namespace Sitecore.Security.Accounts
 {
     public class User
     {
+        internal static readonly User Anonymous = new User("extranet\\Anonymous", string.Empty) { IsAuthenticated = false };
+
         private User(string name, string email)
         {
             Name = name;
-            Profile = new UserProfile { Email = email };
+            Profile = new UserProfile { Email = email, Culture = System.Globalization.CultureInfo.CurrentCulture };
+            IsAuthenticated = true;
         }
 
         public string Name { get; private set; }
+
+        public bool IsAuthenticated { get; private set; }
 
         public UserProfile Profile { get; private set; }
 
@@ -40,6 +45,26 @@ namespace Sitecore.Security.Accounts
     public class UserProfile
     {
         public string Email { get; set; }
+
+        public System.Globalization.CultureInfo Culture { get; set; }
+    }
+
+    /// <summary>
+    /// Makes the user the context user until the scope is disposed.
+    /// </summary>
+    public class UserSwitcher : System.IDisposable
+    {
+        private readonly User previous = Context.User;
+
+        public UserSwitcher(User user)
+        {
+            Context.User = user ?? User.Anonymous;
+        }
+
+        public void Dispose()
+        {
+            Context.User = previous;
+        }
     }
 
     public class Role

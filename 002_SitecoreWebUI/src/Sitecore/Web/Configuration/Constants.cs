@@ -12,6 +12,11 @@ namespace Sitecore.Web.Configuration
     public const string UpdateControlsAttributeKey = "data-update-controls";
 
     /// <summary>
+    /// The attribute that marks a list item as the heading of a group of choices.
+    /// </summary>
+    public const string GroupAttributeKey = "data-group";
+
+    /// <summary>
     /// The start of the cache keys of an item field's validators.
     /// </summary>
     public const string ItemValidatorsPrefix = "itemvalidators_";

@@ -1,0 +1,121 @@
+namespace Sitecore.Web.UI.WebControls
+{
+  using System;
+  using System.Collections.Generic;
+  using System.Linq;
+  using System.Web.UI;
+  using System.Web.UI.WebControls;
+  using Sitecore.Data;
+  using Sitecore.Data.Items;
+  using Sitecore.Web.UI.WebControls.Specialized;
+  using IFieldControl = Sitecore.Web.UI.WebControls.Specialized.IFieldControl;
+
+  /// <summary>
+  /// A field control that wraps a list control and fills it with the items that its Source selects:
+  /// a query, or the ID of the item whose children are listed. The value is the selected items'
+  /// values, '|'-separated.
+  /// </summary>
+  public abstract class ListControl : WebControl, IFieldControl, INamingContainer
+  {
+    private string selected;
+
+    protected ListControl()
+      : base(HtmlTextWriterTag.Div)
+    {
+      this.SelectDataSource = new ItemSelection();
+    }
+
+    public System.Web.UI.WebControls.ListControl InnerListControl { get; protected set; }
+
+    public ItemSelection SelectDataSource { get; private set; }
+
+    public virtual string Source
+    {
+      get { return this.SelectDataSource.SelectCommand; }
+      set { this.SelectDataSource.SelectCommand = value; }
+    }
+
+    public string DataValueField { get; set; }
+
+    public string Selected
+    {
+      get { return this.selected; }
+      set { this.SetValue(value); }
+    }
+
+    public Control GetControl(bool readOnly, bool enabled, bool visible)
+    {
+      this.Visible = visible;
+      this.Enabled = enabled && !readOnly;
+      this.InnerListControl.Enabled = this.Enabled;
+      return this;
+    }
+
+    public string GetValue()
+    {
+      return this.selected;
+    }
+
+    public void SetValue(string value)
+    {
+      this.selected = value;
+      var values = (value ?? string.Empty).Split('|');
+      foreach (ListItem item in this.InnerListControl.Items)
+      {
+        item.Selected = values.Contains(item.Value);
+      }
+    }
+
+    protected override void OnInit(EventArgs e)
+    {
+      base.OnInit(e);
+      this.InnerListControl.DataBound += (s, a) => this.SetValue(this.selected);
+      this.Controls.Add(this.InnerListControl);
+    }
+
+    protected override void OnDataBinding(EventArgs e)
+    {
+      base.OnDataBinding(e);
+      this.InnerListControl.DataTextField = "Name";
+      this.InnerListControl.DataValueField = string.IsNullOrEmpty(this.InnerListControl.DataValueField) ? "ID" : this.InnerListControl.DataValueField;
+      this.InnerListControl.DataSource = this.SelectDataSource.Select();
+    }
+
+    protected override void OnLoad(EventArgs e)
+    {
+      base.OnLoad(e);
+      if (this.InnerListControl.Items.Count == 0 && !string.IsNullOrEmpty(this.Source))
+      {
+        this.DataBind();
+      }
+    }
+
+    protected virtual void OnItemsBound(object sender, EventArgs eventArgs)
+    {
+    }
+
+    /// <summary>
+    /// The items of a list: those that a query selects, or the children of the item of an ID.
+    /// </summary>
+    public class ItemSelection
+    {
+      public string SelectCommand { get; set; }
+
+      public IEnumerable<Item> Select()
+      {
+        if (string.IsNullOrEmpty(this.SelectCommand))
+        {
+          return Enumerable.Empty<Item>();
+        }
+
+        if (Sitecore.Data.ID.IsID(this.SelectCommand))
+        {
+          var item = Sitecore.Context.ContentDatabase.GetItem(new ID(this.SelectCommand));
+          return item == null ? Enumerable.Empty<Item>() : item.Children;
+        }
+
+        return Sitecore.Context.ContentDatabase.SelectItems(this.SelectCommand);
+      }
+    }
+  }
+}
