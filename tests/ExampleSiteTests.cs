@@ -84,5 +84,50 @@ namespace Tests
             Assert.Contains("<span id=\"CheckResult\">Give the product a name</span>", site.PostBack("Check", false, "ProductTitle", "New product", "Quantity", "5").Content.ReadAsStringAsync().Result);
             Assert.Contains("<span id=\"CheckResult\">Valid</span>", site.PostBack("Check", false, "ProductTitle", "Chair", "Quantity", "5").Content.ReadAsStringAsync().Result);
         }
+    
+        private JObject GridPage(int page, int rows, string sortColumn, string sortOrder)
+        {
+            var response = site.PostBack("Products", false, "page", page.ToString(), "rows", rows.ToString(), "sidx", sortColumn, "sord", sortOrder);
+            return JObject.Parse(response.Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
+        public void GridSendsSortedPagesOfSanitisedCells()
+        {
+            var first = GridPage(1, 2, "Name", "desc");
+
+            Assert.Equal(new[] { "Table", "Shelf" }, first["rows"].Select(r => (string)r["cell"][0]));
+            Assert.Equal("<b>Walnut</b>", (string)first["rows"][0]["cell"][1]);
+            Assert.Equal("320.00 EUR", (string)first["rows"][0]["cell"][2]);
+            Assert.Equal("expensive", (string)first["rows"][0]["cellclasses"][1]);
+            Assert.Equal(2, (int)first["total"]);
+            var second = GridPage(2, 2, "Name", "asc");
+            Assert.Equal(new[] { "Lamp", "Shelf" }, second["rows"].Select(r => (string)r["cell"][0]));
+            Assert.Null(second["rows"][0]["cellclasses"]);
+        }
+
+        [Fact]
+        public void GridPagingStopsAtTheLastRecords()
+        {
+            var last = GridPage(3, 2, "Name", "asc");
+
+            Assert.Equal(new[] { "Table" }, last["rows"].Select(r => (string)r["cell"][0]));
+            Assert.Equal(3, (int)last["total"]);
+            Assert.Empty(GridPage(4, 2, "Name", "asc")["rows"]);
+        }
+
+        [Fact]
+        public void DataControlsRenderTheirItems()
+        {
+            string page = site.PostBack("Save").Content.ReadAsStringAsync().Result;
+
+            Assert.Contains("$(\"#Products\").grid({\"headertitles\":true,\"name\":\"Products\"", page);
+            Assert.Contains("\"colModel\":[{\"name\":\"Name\",\"index\":\"Name\",\"sortable\":true}", page);
+            Assert.Contains("{\"Url\":\"\",\"Title\":\"Bench\",\"Icon\":\"\",\"Index\":5}", page);
+            Assert.Contains("<li><a href='#'><span>Details</span></a></li><li><a href='#'><span>Stock</span></a></li>", page);
+            Assert.Contains("$(\"#Import\").progressbar({\"value\":40,\"showLabel\":true", page);
+            Assert.Contains("<span>Catalog</span>", page);
+            Assert.Contains("value=\"Bench\" /><label for=\"Choice_4\">Bench</label>", page);
+        }
     }
 }

@@ -18,6 +18,24 @@
       <asp:Button ID="Check" runat="server" Text="Check" OnClick="Check_Click" UseSubmitBehavior="false" />
       <asp:Label ID="CheckResult" runat="server" />
     </fieldset>
+    <sc:DetailList ID="Products" runat="server" DataSourceID="ProductSource" OnCellBinding="Products_CellBinding">
+      <Columns>
+        <sc:Column Name="Name" Title="Name" Key="true" Sortable="true" />
+        <sc:Column Name="Note" Title="Note" />
+        <sc:Column Name="Price" Title="Price" Alignment="Right">
+          <Template><%# string.Format("{0:0.00} EUR", ((Example.Article)Container.DataItem).Price) %></Template>
+        </sc:Column>
+      </Columns>
+    </sc:DetailList>
+    <sc:HeaderControl ID="CatalogHeader" runat="server" Title="Catalog" />
+    <sc:BreadCrumb ID="Trail" runat="server" DataSourceID="ProductSource" TitleField="Name" />
+    <sc:RadioButtons ID="Choice" runat="server" DataSourceID="ProductSource" DataTextField="Name" DataValueField="Name" />
+    <sc:TabStrip ID="Sections" runat="server">
+      <sc:Tab ID="Details" runat="server" Title="Details">Details of the product</sc:Tab>
+      <sc:Tab ID="Stock" runat="server" Title="Stock">Stock of the product</sc:Tab>
+    </sc:TabStrip>
+    <sc:ProgressBar ID="Import" runat="server" Value="40" ShowLabel="true" />
+    <asp:ObjectDataSource ID="ProductSource" runat="server" TypeName="Example.Catalog" SelectMethod="Select" SortParameterName="sort" />
   </form>
 </body>
 </html>

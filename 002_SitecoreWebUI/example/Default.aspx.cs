@@ -23,6 +23,7 @@ namespace Example
     protected TextBox ProductTitle;
     protected TextBox Quantity;
     protected Label CheckResult;
+    protected RadioButtons Choice;
     private readonly Product product = new Product();
     private readonly List<IValidator> validators = new List<IValidator>();
 
@@ -47,6 +48,11 @@ namespace Example
     protected override void OnLoad(EventArgs e)
     {
       base.OnLoad(e);
+      if (!this.IsPostBack)
+      {
+        this.Choice.DataBind();
+      }
+
       this.AddValidators(this.ProductTitle, "Title", new RequiredFieldValidator { InitialValue = "New product", ErrorMessage = "Give the product a name" },
         new CustomValidator { ClientValidationFunction = "noDigits", ErrorMessage = "No digits" });
       this.AddValidators(this.Quantity, "Quantity");
@@ -63,6 +69,17 @@ namespace Example
       }
 
       this.validators.AddRange(fieldValidators);
+    }
+
+    /// <summary>
+    /// Marks the notes of products that cost more than 100.
+    /// </summary>
+    protected void Products_CellBinding(object sender, CellBindingEventArgs e)
+    {
+      if (e.Cell.Column.Name == "Note" && ((Article)e.Row.DataItem).Price > 100)
+      {
+        e.Cell.ClassName = "expensive";
+      }
     }
 
     protected void Check_Click(object sender, EventArgs e)
@@ -97,5 +114,40 @@ namespace Example
     {
       this.Response.Redirect("Default.aspx?left=1");
     }
+  }
+
+  /// <summary>
+  /// The records of the product grid, sorted as the grid asks ("Name DESC").
+  /// </summary>
+  public class Catalog
+  {
+    private static readonly Article[] Articles =
+    {
+      new Article { Name = "Chair", Note = "Oak", Price = 49.5m },
+      new Article { Name = "Table", Note = "<b>Walnut</b><script>alert('x')</script>", Price = 320m },
+      new Article { Name = "Lamp", Note = "Brass", Price = 75m },
+      new Article { Name = "Shelf", Note = "Pine", Price = 120m },
+      new Article { Name = "Bench", Note = "Ash", Price = 89m }
+    };
+
+    public IEnumerable<Article> Select(string sort)
+    {
+      var parts = (sort ?? string.Empty).Split(' ');
+      if (parts[0] != "Name")
+      {
+        return Articles;
+      }
+
+      return parts.Length > 1 && parts[1] == "DESC" ? Articles.OrderByDescending(p => p.Name) : Articles.OrderBy(p => p.Name);
+    }
+  }
+
+  public class Article
+  {
+    public string Name { get; set; }
+
+    public string Note { get; set; }
+
+    public decimal Price { get; set; }
   }
 }

@@ -79,7 +79,7 @@ namespace Sitecore.Web.UI
 
     /// <summary>
     /// Adds an argument to the current call or element to the current array: JSON when quoted, the
-    /// text as it is otherwise. An empty unquoted argument only starts the next element.
+    /// text as it is otherwise. A null or empty unquoted argument only starts the next element.
     /// </summary>
     public ScriptBuilder Argument(object value, bool quote = true)
     {
@@ -90,7 +90,7 @@ namespace Sitecore.Web.UI
         this.script.Append(',');
       }
 
-      string text = quote ? Json(value) : (value == null ? string.Empty : value.ToString());
+      string text = value == null ? string.Empty : quote ? Json(value) : value.ToString();
       this.script.Append(text);
       this.emptyArgument = text.Length == 0;
       this.state = ScriptBuilderStates.Argument;
