@@ -127,7 +127,21 @@ namespace Tests
             Assert.Contains("<li><a href='#'><span>Details</span></a></li><li><a href='#'><span>Stock</span></a></li>", page);
             Assert.Contains("$(\"#Import\").progressbar({\"value\":40,\"showLabel\":true", page);
             Assert.Contains("<span>Catalog</span>", page);
+            Assert.Contains("{\"id\":\"Chair\",\"name\":\"Chair\",\"image\":\"/sitecore/shell/themes/standard/Applications/48x48/chair.png\"", page);
+            Assert.Contains("<legend><span>More about the catalog</span></legend><div>Prices include tax.</div>", page);
             Assert.Contains("value=\"Bench\" /><label for=\"Choice_4\">Bench</label>", page);
+        }
+    
+        [Fact]
+        public void TreeSendsTheChildrenOfANodeWithTheSelectedPathOpen()
+        {
+            string json = site.PostBack("CatalogTree", false, "nodeid", "{E0000000-0000-0000-0000-000000000002}", "CatalogTree$selected", "{E0000000-0000-0000-0000-000000000004}").Content.ReadAsStringAsync().Result;
+            var nodes = JArray.Parse(json);
+
+            Assert.Equal(new[] { "Furniture", "Lighting" }, nodes.Select(n => (string)n["data"]["title"]));
+            Assert.Equal("open", (string)nodes[0]["state"]);
+            Assert.Equal("selected", (string)nodes[0]["children"][0]["attr"]["class"]);
+            Assert.Equal("none", (string)nodes[1]["state"]);
         }
     }
 }

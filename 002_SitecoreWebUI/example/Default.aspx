@@ -34,6 +34,11 @@
       <sc:Tab ID="Details" runat="server" Title="Details">Details of the product</sc:Tab>
       <sc:Tab ID="Stock" runat="server" Title="Stock">Stock of the product</sc:Tab>
     </sc:TabStrip>
+    <sc:IconList ID="Icons" runat="server" DataSourceID="ProductSource" TitleField="Name" NameField="Name" ImageField="Icon" />
+    <sc:Accordion ID="More" runat="server" EnableCollapsing="true" Header-Title="More about the catalog">
+      <Content>Prices include tax.</Content>
+    </sc:Accordion>
+    <sc:Tree ID="CatalogTree" runat="server" Root="/sitecore/content/Catalog" ShowRoot="true" />
     <sc:ProgressBar ID="Import" runat="server" Value="40" ShowLabel="true" />
     <asp:ObjectDataSource ID="ProductSource" runat="server" TypeName="Example.Catalog" SelectMethod="Select" SortParameterName="sort" />
   </form>

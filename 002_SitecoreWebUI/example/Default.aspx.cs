@@ -123,7 +123,7 @@ namespace Example
   {
     private static readonly Article[] Articles =
     {
-      new Article { Name = "Chair", Note = "Oak", Price = 49.5m },
+      new Article { Name = "Chair", Note = "Oak", Price = 49.5m, Icon = "Applications/48x48/chair.png" },
       new Article { Name = "Table", Note = "<b>Walnut</b><script>alert('x')</script>", Price = 320m },
       new Article { Name = "Lamp", Note = "Brass", Price = 75m },
       new Article { Name = "Shelf", Note = "Pine", Price = 120m },
@@ -149,5 +149,7 @@ namespace Example
     public string Note { get; set; }
 
     public decimal Price { get; set; }
+
+    public string Icon { get; set; }
   }
 }
