@@ -19,11 +19,15 @@ namespace Tests
     {
         private const int Port = 18090;
         private readonly Process site;
+        private readonly string contentFile;
+        private readonly byte[] content;
         private readonly HttpClient client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
 
         public ExampleSite()
         {
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", ".."));
+            contentFile = Path.Combine(root, "002_SitecoreWebUI", "example", "App_Data", "content.xml");
+            content = File.ReadAllBytes(contentFile);
             var start = new ProcessStartInfo("bash", "run-site.sh example " + Port) { WorkingDirectory = root, UseShellExecute = false };
             start.EnvironmentVariables["NO_BUILD"] = "1";
             site = Process.Start(start);
@@ -44,6 +48,19 @@ namespace Tests
             throw new InvalidOperationException("The example site did not start");
         }
 
+        /// <summary>
+        /// The example's content file, which the pages edit, as it was shipped.
+        /// </summary>
+        public string Content
+        {
+            get { return File.ReadAllText(contentFile); }
+        }
+
+        public void RestoreContent()
+        {
+            File.WriteAllBytes(contentFile, content);
+        }
+
         private static string Url
         {
             get { return "http://127.0.0.1:" + Port + "/Default.aspx"; }
@@ -55,7 +72,14 @@ namespace Tests
         /// </summary>
         public HttpResponseMessage PostBack(string target, bool json = false, params string[] fields)
         {
-            string page = client.GetStringAsync(Url).Result;
+            return PostBack(client.GetStringAsync(Url).Result, target, json, fields);
+        }
+
+        /// <summary>
+        /// Posts the control back from the page as it was rendered, as the next click on it does.
+        /// </summary>
+        public HttpResponseMessage PostBack(string page, string target, bool json, params string[] fields)
+        {
             var form = new Dictionary<string, string> { { "__EVENTTARGET", target }, { "__EVENTARGUMENT", "" } };
             foreach (Match input in Regex.Matches(page, "id=\"(__VIEWSTATE|__EVENTVALIDATION)\" value=\"([^\"]*)\""))
                 form[input.Groups[1].Value] = input.Groups[2].Value;
@@ -73,6 +97,7 @@ namespace Tests
 
         public void Dispose()
         {
+            RestoreContent();
             Process.Start("kill", "-TERM " + site.Id).WaitForExit();
             site.WaitForExit(10000);
         }

@@ -27,6 +27,16 @@
         </sc:Column>
       </Columns>
     </sc:DetailList>
+    <sc:FieldEditor ID="ProductEditor" runat="server" OnUpdating="ProductEditor_Updating">
+      <sc:Field Name="Title" Title="Title" ReadOnly="true" />
+      <sc:Field Name="Description" Title="Description" ReadOnly="true" />
+      <sc:Field Name="Available" Title="Available" ReadOnly="true" />
+      <sc:Field Name="Category" Title="Category" ReadOnly="true" />
+      <sc:Field Name="Materials" Title="Materials" ReadOnly="true" />
+    </sc:FieldEditor>
+    <asp:Button ID="EditProduct" runat="server" Text="Edit" OnClick="EditProduct_Click" UseSubmitBehavior="false" />
+    <asp:Button ID="SaveProduct" runat="server" Text="Save product" OnClick="SaveProduct_Click" UseSubmitBehavior="false" />
+    <asp:Label ID="EditorStatus" runat="server" />
     <sc:HeaderControl ID="CatalogHeader" runat="server" Title="Catalog" />
     <sc:BreadCrumb ID="Trail" runat="server" DataSourceID="ProductSource" TitleField="Name" />
     <sc:RadioButtons ID="Choice" runat="server" DataSourceID="ProductSource" DataTextField="Name" DataValueField="Name" />

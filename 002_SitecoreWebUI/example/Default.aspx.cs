@@ -24,6 +24,8 @@ namespace Example
     protected TextBox Quantity;
     protected Label CheckResult;
     protected RadioButtons Choice;
+    protected FieldEditor ProductEditor;
+    protected Label EditorStatus;
     private readonly Product product = new Product();
     private readonly List<IValidator> validators = new List<IValidator>();
 
@@ -53,6 +55,8 @@ namespace Example
         this.Choice.DataBind();
       }
 
+      this.ShowProduct(this.ViewState["editing"] != null);
+
       this.AddValidators(this.ProductTitle, "Title", new RequiredFieldValidator { InitialValue = "New product", ErrorMessage = "Give the product a name" },
         new CustomValidator { ClientValidationFunction = "noDigits", ErrorMessage = "No digits" });
       this.AddValidators(this.Quantity, "Quantity");
@@ -69,6 +73,42 @@ namespace Example
       }
 
       this.validators.AddRange(fieldValidators);
+    }
+
+    /// <summary>
+    /// The product item in read mode, or in edit mode with each field in its field control.
+    /// </summary>
+    private void ShowProduct(bool editing)
+    {
+      foreach (Field field in this.ProductEditor.Fields)
+      {
+        field.ReadOnly = !editing;
+      }
+
+      this.ProductEditor.DataSource = new[] { Sitecore.Context.ContentDatabase.GetItem("/sitecore/content/Armchair") };
+      this.ProductEditor.DataBind();
+    }
+
+    protected void EditProduct_Click(object sender, EventArgs e)
+    {
+      this.ViewState["editing"] = true;
+      this.ShowProduct(true);
+    }
+
+    protected void SaveProduct_Click(object sender, EventArgs e)
+    {
+      this.ProductEditor.UpdateItem();
+    }
+
+    /// <summary>
+    /// The item isn't in a data source that can update it, so its binder writes the new values.
+    /// </summary>
+    protected void ProductEditor_Updating(object sender, FieldEditorUpdatingEventArgs e)
+    {
+      var item = this.ProductEditor.DataItem;
+      this.EditorStatus.Text = "Saved " + string.Join(", ", e.NewValues.Keys.Cast<string>());
+      Sitecore.ComponentModel.Binder.Current.GetModelBinderFactory().GetBinder(item.GetType()).BindToModel(item, e.NewValues);
+      e.Cancel = true;
     }
 
     /// <summary>

@@ -39,21 +39,39 @@ namespace Sitecore.Web.UI.WebControls
 
     public string Selected
     {
-      get { return this.selected; }
+      get { return this.GetValue(); }
       set { this.SetValue(value); }
     }
 
+    /// <summary>
+    /// The list, or for reading, the names of the selected items.
+    /// </summary>
     public Control GetControl(bool readOnly, bool enabled, bool visible)
     {
+      if (readOnly)
+      {
+        var values = (this.selected ?? string.Empty).Split('|');
+        var names = this.SelectDataSource.Select().Where(item => values.Contains(this.ValueOf(item))).Select(item => item.DisplayName);
+        return new LiteralControl { Text = System.Web.HttpUtility.HtmlEncode(string.Join(", ", names)), Visible = visible };
+      }
+
       this.Visible = visible;
       this.Enabled = enabled && !readOnly;
       this.InnerListControl.Enabled = this.Enabled;
       return this;
     }
 
+    /// <summary>
+    /// The selected values of the list, once it has items; before, the value that it was given.
+    /// </summary>
     public string GetValue()
     {
-      return this.selected;
+      if (this.InnerListControl.Items.Count == 0)
+      {
+        return this.selected;
+      }
+
+      return string.Join("|", this.InnerListControl.Items.Cast<ListItem>().Where(item => item.Selected).Select(item => item.Value));
     }
 
     public void SetValue(string value)
@@ -94,8 +112,14 @@ namespace Sitecore.Web.UI.WebControls
     {
     }
 
+    private string ValueOf(Item item)
+    {
+      return (this.InnerListControl.DataValueField ?? string.Empty) == "Name" ? item.Name : item.ID.ToString();
+    }
+
     /// <summary>
-    /// The items of a list: those that a query selects, or the children of the item of an ID.
+    /// The items of a list: those that a query selects, or the children of the item of an ID or
+    /// a plain path.
     /// </summary>
     public class ItemSelection
     {
@@ -108,9 +132,9 @@ namespace Sitecore.Web.UI.WebControls
           return Enumerable.Empty<Item>();
         }
 
-        if (Sitecore.Data.ID.IsID(this.SelectCommand))
+        if (Sitecore.Data.ID.IsID(this.SelectCommand) || this.SelectCommand.IndexOfAny(new[] { '*', '[' }) < 0)
         {
-          var item = Sitecore.Context.ContentDatabase.GetItem(new ID(this.SelectCommand));
+          var item = Sitecore.Context.ContentDatabase.GetItem(this.SelectCommand);
           return item == null ? Enumerable.Empty<Item>() : item.Children;
         }
 

@@ -199,7 +199,7 @@ namespace Sitecore.Web.UI.WebControls.Specialized
                         ScriptManager.GetCurrent(this.Page).RegisterStartupScript(
                             string.Format("$(function () {{{0})}})", new ScriptBuilder()
                                                                 .Selector("#{0}", this.ClientID).Method("datetimepicker")
-                                                                .Argument("$.extend($.datepicker.regional['{0}']".FormatWith(GetLanguageIso()))
+                                                                .Argument("$.extend($.datepicker.regional['{0}']".FormatWith(GetLanguageIso()), false)
                                                                 .Option("buttonImage", this.Icon)
                                                                 .Option("showOn", "both")
                                                                 .Option("buttonImageOnly", true)
@@ -212,7 +212,7 @@ namespace Sitecore.Web.UI.WebControls.Specialized
                         ScriptManager.GetCurrent(this.Page).RegisterStartupScript(
                             string.Format("$(function () {{{0})}})", new ScriptBuilder()
                                                                 .Selector("#{0}", this.ClientID).Method("datepicker")
-                                                                .Argument("$.extend($.datepicker.regional['{0}']".FormatWith(GetLanguageIso()))
+                                                                .Argument("$.extend($.datepicker.regional['{0}']".FormatWith(GetLanguageIso()), false)
                                                                 .Option("buttonImage", this.Icon)
                                                                 .Option("showOn", "both")
                                                                 .Option("buttonImageOnly", true)

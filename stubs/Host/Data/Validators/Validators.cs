@@ -80,11 +80,20 @@ namespace Sitecore.Data.Validators
         public string ControlToValidate { get; set; }
 
         /// <summary>
-        /// The field's value as the validator checks it.
+        /// The value that the validator checks: that of the control to validate on the current page,
+        /// else the item's field.
         /// </summary>
         protected string ControlValidationValue
         {
-            get { return Item == null ? null : Item[FieldID]; }
+            get
+            {
+                var page = System.Web.HttpContext.Current == null ? null : System.Web.HttpContext.Current.Handler as System.Web.UI.Page;
+                var control = page == null || string.IsNullOrEmpty(ControlToValidate) ? null : page.FindControl(ControlToValidate);
+                var property = control == null ? null : System.Web.UI.WebControls.BaseValidator.GetValidationProperty(control);
+                if (property != null)
+                    return System.Convert.ToString(property.GetValue(control));
+                return Item == null ? null : Item[FieldID];
+            }
         }
 
         public void Expire()

@@ -1,0 +1,104 @@
+using System.Linq;
+using System.Net.Http;
+using System.Xml.Linq;
+using Sitecore.ComponentModel;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The example's FieldEditor over a product item, in read mode, in edit mode, and saving.
+    /// </summary>
+    [Collection("example site")]
+    public class FieldEditorTests
+    {
+        private readonly ExampleSite site;
+
+        public FieldEditorTests(ExampleSite site)
+        {
+            this.site = site;
+            site.RestoreContent();
+        }
+
+        private static string Text(HttpResponseMessage response)
+        {
+            return response.Content.ReadAsStringAsync().Result;
+        }
+
+        private string Field(string name)
+        {
+            return XDocument.Parse(site.Content).Descendants("field").Single(f => (string)f.Attribute("name") == name && f.Parent.Attribute("name").Value == "Armchair").Value;
+        }
+
+        private string SaveEdited(params string[] fields)
+        {
+            string editing = Text(site.PostBack("EditProduct"));
+            Assert.Contains("<input type=\"text\" value=\"Armchair\" name=\"ProductEditor$Title\"", editing);
+            return Text(site.PostBack(editing, "SaveProduct", false, fields));
+        }
+
+        [Fact]
+        public void EditedFieldsAreSavedToTheItemThroughTheFieldControls()
+        {
+            Assert.Contains("<div class='editor-ro editor-ro-fieldreadtemplate'>Seating</div><span class=\"title\">Category</span>", Text(site.PostBack("Save")));
+
+            string saved = SaveEdited(
+                "ProductEditor$Title", "Lounge chair",
+                "ProductEditor$Description$ctl00", "<p>Deeper</p>",
+                "ProductEditor$Available", "04/15/2025",
+                "ProductEditor$Category$DropDownList_Name", "Tables",
+                "ProductEditor$ctl19$Materials", "{E0000000-0000-0000-0000-000000000022}");
+
+            Assert.Contains("<span id=\"EditorStatus\">Saved Title, Description, Available, Category, Materials</span>", saved);
+            Assert.Equal("Lounge chair", Field("Title"));
+            Assert.Equal("<p>Deeper</p>", Field("Description"));
+            Assert.Equal("20250415T000000", Field("Available"));
+            Assert.Equal("Tables", Field("Category"));
+            Assert.Equal("{E0000000-0000-0000-0000-000000000022}", Field("Materials"));
+        }
+
+        [Fact]
+        public void EmptyRequiredFieldIsRefusedWithItsMessage()
+        {
+            string refused = SaveEdited("ProductEditor$Title", "", "ProductEditor$Available", "03/01/2025");
+
+            Assert.Contains("data-val-error=\"Field &amp;quot;Title&amp;quot; must contain a value.\"", refused);
+            Assert.Contains("<span id=\"EditorStatus\"></span>", refused);
+            Assert.Equal("Armchair", Field("Title"));
+        }
+    }
+
+    public class ModelBinderTests
+    {
+        [BindModel(typeof(ItemModelBinder))]
+        private class BoundByAttribute
+        {
+        }
+
+        private class Plain
+        {
+            public int Count { get; set; }
+        }
+
+        [Fact]
+        public void BinderIsChosenByAttributeThenByItemTypeElseDefault()
+        {
+            var factory = Binder.Current.GetModelBinderFactory();
+
+            Assert.IsType<ItemModelBinder>(factory.GetBinder(typeof(BoundByAttribute)));
+            Assert.IsType<ItemModelBinder>(factory.GetBinder(typeof(Sitecore.Data.Items.Item)));
+            Assert.IsType<DefaultModelBinder>(factory.GetBinder(typeof(Plain)));
+        }
+
+        [Fact]
+        public void DefaultBinderConvertsValuesToThePropertyTypes()
+        {
+            var model = new Plain();
+            var binder = new DefaultModelBinder();
+            binder.BindToModel(model, new System.Collections.Hashtable { { "Count", "7" }, { "Missing", "x" } });
+
+            Assert.Equal(7, model.Count);
+            Assert.Equal(7, binder.GetValue(model, "Count"));
+        }
+    }
+}
