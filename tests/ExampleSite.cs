@@ -28,6 +28,7 @@ namespace Tests
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", ".."));
             contentFile = Path.Combine(root, "002_SitecoreWebUI", "example", "App_Data", "content.xml");
             content = File.ReadAllBytes(contentFile);
+            RestoreContent();
             var start = new ProcessStartInfo("bash", "run-site.sh example " + Port) { WorkingDirectory = root, UseShellExecute = false };
             start.EnvironmentVariables["NO_BUILD"] = "1";
             site = Process.Start(start);
@@ -56,14 +57,23 @@ namespace Tests
             get { return File.ReadAllText(contentFile); }
         }
 
+        /// <summary>
+        /// The example's content as shipped, and no saved personalization.
+        /// </summary>
         public void RestoreContent()
         {
             File.WriteAllBytes(contentFile, content);
+            File.Delete(Path.Combine(Path.GetDirectoryName(contentFile), "personalization.xml"));
         }
 
         private static string Url
         {
             get { return "http://127.0.0.1:" + Port + "/Default.aspx"; }
+        }
+
+        public string Get(string path)
+        {
+            return client.GetStringAsync("http://127.0.0.1:" + Port + path).Result;
         }
 
         /// <summary>

@@ -37,6 +37,26 @@
     <asp:Button ID="EditProduct" runat="server" Text="Edit" OnClick="EditProduct_Click" UseSubmitBehavior="false" />
     <asp:Button ID="SaveProduct" runat="server" Text="Save product" OnClick="SaveProduct_Click" UseSubmitBehavior="false" />
     <asp:Label ID="EditorStatus" runat="server" />
+    <sc:Links ID="Navigation" runat="server" Title="Go to" DataSourceID="LinkSource" />
+    <asp:ObjectDataSource ID="LinkSource" runat="server" TypeName="Example.Menus" SelectMethod="Links" />
+    <sc:Actions ID="ProductActions" runat="server" DataSourceID="ActionSource" />
+    <asp:ObjectDataSource ID="ActionSource" runat="server" TypeName="Example.Menus" SelectMethod="Actions" />
+    <asp:Label ID="ActionResult" runat="server" />
+    <sc:FilterBuilder ID="ProductFilter" runat="server" EnableFiltering="true" OnChanged="ProductFilter_Changed">
+      <Fields>
+        <sc:FilterField Name="Title" Title="Title" Type="Input" />
+        <sc:FilterField Name="Name" Title="Name" Type="Input" />
+        <sc:FilterField Name="Category" Title="Category" Type="Select" />
+      </Fields>
+      <Operators>
+        <sc:Operator Name="contains" Title="contains" />
+        <sc:Operator Name="equals" Title="is" />
+        <sc:Operator Name="notequals" Title="is not" />
+      </Operators>
+    </sc:FilterBuilder>
+    <pre><asp:Literal ID="Queries" runat="server" Mode="Encode" /></pre>
+    <sc:ABNTest ID="Variants" runat="server" OnVariantDataBinding="Variants_VariantDataBinding" />
+    <sc:Popup ID="DetailsPopup" runat="server" Url="/PopupExample.aspx" Title="Details" />
     <sc:HeaderControl ID="CatalogHeader" runat="server" Title="Catalog" />
     <sc:BreadCrumb ID="Trail" runat="server" DataSourceID="ProductSource" TitleField="Name" />
     <sc:RadioButtons ID="Choice" runat="server" DataSourceID="ProductSource" DataTextField="Name" DataValueField="Name" />

@@ -26,6 +26,9 @@ namespace Example
     protected RadioButtons Choice;
     protected FieldEditor ProductEditor;
     protected Label EditorStatus;
+    protected FilterBuilder ProductFilter;
+    protected Literal Queries;
+    protected ABNTest Variants;
     private readonly Product product = new Product();
     private readonly List<IValidator> validators = new List<IValidator>();
 
@@ -56,6 +59,9 @@ namespace Example
       }
 
       this.ShowProduct(this.ViewState["editing"] != null);
+      this.ProductFilter.PredicateSerializer = typeof(SitecoreQueryPredicateSerializer);
+      this.Variants.DataSource = new[] { Sitecore.Context.ContentDatabase.GetItem("/sitecore/content/Armchair") };
+      this.Variants.DataBind();
 
       this.AddValidators(this.ProductTitle, "Title", new RequiredFieldValidator { InitialValue = "New product", ErrorMessage = "Give the product a name" },
         new CustomValidator { ClientValidationFunction = "noDigits", ErrorMessage = "No digits" });
@@ -109,6 +115,20 @@ namespace Example
       this.EditorStatus.Text = "Saved " + string.Join(", ", e.NewValues.Keys.Cast<string>());
       Sitecore.ComponentModel.Binder.Current.GetModelBinderFactory().GetBinder(item.GetType()).BindToModel(item, e.NewValues);
       e.Cancel = true;
+    }
+
+    /// <summary>
+    /// Shows the filter's predicate as each serializer writes it.
+    /// </summary>
+    protected void ProductFilter_Changed(object sender, FilterPredicateChangedEventArgs e)
+    {
+      this.Queries.Text = "query: " + this.ProductFilter.Value + "\nfast: " + new FastQueryPredicateSerializer().Serialize(e.Predicate)
+        + "\nobjects: " + new ObjectDataSourcePredicateSerializer().Serialize(e.Predicate);
+    }
+
+    protected void Variants_VariantDataBinding(object sender, AbnVariantDataBindingEventArgs e)
+    {
+      e.Variant.Controls.Add(new LiteralControl("<span class=\"variant\">" + e.Variant.Item.Name + "</span>"));
     }
 
     /// <summary>
@@ -191,5 +211,43 @@ namespace Example
     public decimal Price { get; set; }
 
     public string Icon { get; set; }
+  }
+
+  /// <summary>
+  /// The entries of the menus: each names its link or the message of its command.
+  /// </summary>
+  public class Menus
+  {
+    public IEnumerable<MenuEntry> Links()
+    {
+      return new[] { new MenuEntry { Name = "home", DisplayName = "Home", Action = "/Default.aspx" } };
+    }
+
+    public IEnumerable<MenuEntry> Actions()
+    {
+      return new[] { new MenuEntry { Name = "archive", DisplayName = "Archive", Action = "product:archive(reason=season)" } };
+    }
+  }
+
+  public class MenuEntry
+  {
+    public string Name { get; set; }
+
+    public string DisplayName { get; set; }
+
+    public string Action { get; set; }
+  }
+
+  /// <summary>
+  /// The command of the "Archive" action: it reports the item and the reason on the page.
+  /// </summary>
+  public class ArchiveCommand : Sitecore.Shell.Framework.Commands.Command
+  {
+    public override void Execute(Sitecore.Shell.Framework.Commands.CommandContext context)
+    {
+      var action = (ActionContext)context.CustomData;
+      var label = (Label)action.Owner.Page.FindControl("ActionResult");
+      label.Text = "Archived for " + context.Parameters["reason"];
+    }
   }
 }

@@ -16,9 +16,9 @@ namespace Sitecore.Utils
     public static string GetImageUrl(this object data, string fieldName, ImageDimension dimension = ImageDimension.id16x16)
     {
       var item = data as Item;
-      string value = item != null
-        ? (string.IsNullOrEmpty(fieldName) ? item.Appearance.Icon : item[fieldName])
-        : (data == null || string.IsNullOrEmpty(fieldName) ? null : System.Convert.ToString(System.Web.UI.DataBinder.Eval(data, fieldName)));
+      string value = item != null && string.IsNullOrEmpty(fieldName)
+        ? item.Appearance.Icon
+        : System.Convert.ToString(Sitecore.Web.UI.WebControls.BinderHelper.GetValue(data, fieldName));
       if (string.IsNullOrEmpty(value))
       {
         return string.Empty;
