@@ -40,21 +40,32 @@ namespace Tests
         [Fact]
         public void EditedFieldsAreSavedToTheItemThroughTheFieldControls()
         {
-            Assert.Contains("<div class='editor-ro editor-ro-fieldreadtemplate'>Seating</div><span class=\"title\">Category</span>", Text(site.PostBack("Save")));
+            string reading = Text(site.PostBack("Save"));
+            Assert.Contains("<div class='editor-ro editor-ro-fieldreadtemplate'>Seating</div><span class=\"title\">Category</span>", reading);
+            Assert.Contains("<div class='editor-ro editor-ro-fieldreadtemplate'>Matte</div><span class=\"title\">Finish</span>", reading);
 
             string saved = SaveEdited(
                 "ProductEditor$Title", "Lounge chair",
                 "ProductEditor$Description$ctl00", "<p>Deeper</p>",
                 "ProductEditor$Available", "04/15/2025",
                 "ProductEditor$Category$DropDownList_Name", "Tables",
-                "ProductEditor$ctl19$Materials", "{E0000000-0000-0000-0000-000000000022}");
+                "ProductEditor$ctl24$Materials", "{E0000000-0000-0000-0000-000000000022}",
+                "ProductEditor$Updated", "04/16/2025 10:15",
+                "ProductEditor$Opens", "10:30",
+                "ProductEditor$Finish$ctl00", "Gloss",
+                "ProductEditor$Section$tree$selected", "{E0000000-0000-0000-0000-000000000005}");
 
-            Assert.Contains("<span id=\"EditorStatus\">Saved Title, Description, Available, Category, Materials</span>", saved);
+            Assert.Contains("<span id=\"EditorStatus\">Saved Title, Description, Available, Category, Materials, Updated, Opens, Finish, Photo, Section</span>", saved);
             Assert.Equal("Lounge chair", Field("Title"));
             Assert.Equal("<p>Deeper</p>", Field("Description"));
             Assert.Equal("20250415T000000", Field("Available"));
             Assert.Equal("Tables", Field("Category"));
             Assert.Equal("{E0000000-0000-0000-0000-000000000022}", Field("Materials"));
+            Assert.Equal("20250416T101500", Field("Updated"));
+            Assert.Equal("10:30:00", Field("Opens"));
+            Assert.Equal("Gloss", Field("Finish"));
+            Assert.Equal("{E0000000-0000-0000-0000-000000000005}", Field("Section"));
+            Assert.Equal("<image mediaid=\"{E0000000-0000-0000-0000-000000000071}\" />", Field("Photo"));
         }
 
         [Fact]

@@ -33,6 +33,11 @@
       <sc:Field Name="Available" Title="Available" ReadOnly="true" />
       <sc:Field Name="Category" Title="Category" ReadOnly="true" />
       <sc:Field Name="Materials" Title="Materials" ReadOnly="true" />
+      <sc:Field Name="Updated" Title="Updated" ReadOnly="true" />
+      <sc:Field Name="Opens" Title="Opens" ReadOnly="true" />
+      <sc:Field Name="Finish" Title="Finish" ReadOnly="true" />
+      <sc:Field Name="Photo" Title="Photo" ReadOnly="true" />
+      <sc:Field Name="Section" Title="Section" ReadOnly="true" />
     </sc:FieldEditor>
     <asp:Button ID="EditProduct" runat="server" Text="Edit" OnClick="EditProduct_Click" UseSubmitBehavior="false" />
     <asp:Button ID="SaveProduct" runat="server" Text="Save product" OnClick="SaveProduct_Click" UseSubmitBehavior="false" />

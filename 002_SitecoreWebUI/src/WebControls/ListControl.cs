@@ -18,6 +18,7 @@ namespace Sitecore.Web.UI.WebControls
   public abstract class ListControl : WebControl, IFieldControl, INamingContainer
   {
     private string selected;
+    private string listValueField;
 
     protected ListControl()
       : base(HtmlTextWriterTag.Div)
@@ -29,11 +30,10 @@ namespace Sitecore.Web.UI.WebControls
 
     public ItemSelection SelectDataSource { get; private set; }
 
-    public virtual string Source
-    {
-      get { return this.SelectDataSource.SelectCommand; }
-      set { this.SelectDataSource.SelectCommand = value; }
-    }
+    /// <summary>
+    /// What the list shows; each binding starts its data source from it.
+    /// </summary>
+    public virtual string Source { get; set; }
 
     public string DataValueField { get; set; }
 
@@ -44,14 +44,16 @@ namespace Sitecore.Web.UI.WebControls
     }
 
     /// <summary>
-    /// The list, or for reading, the names of the selected items.
+    /// The list, or for reading, the names of the selected items (or of items in selected groups).
     /// </summary>
     public Control GetControl(bool readOnly, bool enabled, bool visible)
     {
       if (readOnly)
       {
         var values = (this.selected ?? string.Empty).Split('|');
-        var names = this.SelectDataSource.Select().Where(item => values.Contains(this.ValueOf(item))).Select(item => item.DisplayName);
+        this.SelectDataSource.SelectCommand = this.Source;
+        var items = this.SelectDataSource.Select().ToList();
+        var names = items.Concat(items.SelectMany(item => item.Children)).Where(item => values.Contains(this.ValueOf(item))).Select(item => item.DisplayName);
         return new LiteralControl { Text = System.Web.HttpUtility.HtmlEncode(string.Join(", ", names)), Visible = visible };
       }
 
@@ -87,8 +89,19 @@ namespace Sitecore.Web.UI.WebControls
     protected override void OnInit(EventArgs e)
     {
       base.OnInit(e);
+      this.listValueField = this.InnerListControl.DataValueField;
       this.InnerListControl.DataBound += (s, a) => this.SetValue(this.selected);
       this.Controls.Add(this.InnerListControl);
+    }
+
+    /// <summary>
+    /// Binds the list from its source, with the value field that the list was made with.
+    /// </summary>
+    public override void DataBind()
+    {
+      this.SelectDataSource.SelectCommand = this.Source;
+      this.InnerListControl.DataValueField = this.listValueField;
+      base.DataBind();
     }
 
     protected override void OnDataBinding(EventArgs e)
@@ -114,7 +127,8 @@ namespace Sitecore.Web.UI.WebControls
 
     private string ValueOf(Item item)
     {
-      return (this.InnerListControl.DataValueField ?? string.Empty) == "Name" ? item.Name : item.ID.ToString();
+      string field = string.IsNullOrEmpty(this.DataValueField) ? this.InnerListControl.DataValueField : this.DataValueField;
+      return field == "Name" ? item.Name : item.ID.ToString();
     }
 
     /// <summary>

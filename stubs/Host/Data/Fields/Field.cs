@@ -33,7 +33,7 @@ namespace Sitecore.Data.Fields
         /// </summary>
         public string Type
         {
-            get { return Item.FieldAttribute(ID, "type"); }
+            get { return Item.FieldAttribute(ID, "type") ?? string.Empty; }
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace Sitecore.Data.Fields
         /// </summary>
         public string Source
         {
-            get { return Item.FieldAttribute(ID, "source"); }
+            get { return Item.FieldAttribute(ID, "source") ?? string.Empty; }
         }
 
         public string Value
