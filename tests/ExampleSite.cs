@@ -66,14 +66,19 @@ namespace Tests
             File.Delete(Path.Combine(Path.GetDirectoryName(contentFile), "personalization.xml"));
         }
 
-        private static string Url
+        public static string Url
         {
-            get { return "http://127.0.0.1:" + Port + "/Default.aspx"; }
+            get { return Root + "/Default.aspx"; }
+        }
+
+        public static string Root
+        {
+            get { return "http://127.0.0.1:" + Port; }
         }
 
         public string Get(string path)
         {
-            return client.GetStringAsync("http://127.0.0.1:" + Port + path).Result;
+            return client.GetStringAsync(Root + path).Result;
         }
 
         /// <summary>
@@ -82,20 +87,21 @@ namespace Tests
         /// </summary>
         public HttpResponseMessage PostBack(string target, bool json = false, params string[] fields)
         {
-            return PostBack(client.GetStringAsync(Url).Result, target, json, fields);
+            return PostBack(Url, client.GetStringAsync(Url).Result, target, json, fields);
         }
 
         /// <summary>
-        /// Posts the control back from the page as it was rendered, as the next click on it does.
+        /// Posts the control back from the page at that URL as it was rendered, as the next click on
+        /// it does.
         /// </summary>
-        public HttpResponseMessage PostBack(string page, string target, bool json, params string[] fields)
+        public HttpResponseMessage PostBack(string url, string page, string target, bool json, params string[] fields)
         {
             var form = new Dictionary<string, string> { { "__EVENTTARGET", target }, { "__EVENTARGUMENT", "" } };
             foreach (Match input in Regex.Matches(page, "id=\"(__VIEWSTATE|__EVENTVALIDATION)\" value=\"([^\"]*)\""))
                 form[input.Groups[1].Value] = input.Groups[2].Value;
             for (int i = 0; i + 1 < fields.Length; i += 2)
                 form[fields[i]] = fields[i + 1];
-            var request = new HttpRequestMessage(HttpMethod.Post, Url) { Content = new FormUrlEncodedContent(form) };
+            var request = new HttpRequestMessage(HttpMethod.Post, url) { Content = new FormUrlEncodedContent(form) };
             if (json)
             {
                 request.Headers.Add("X-Ajax", "sc");

@@ -55,6 +55,7 @@ namespace Tests
 
             Assert.Contains("$(\"#MainForm\").triggerHandler(\"messagesend\",{\"text\":\"The list was saved.\",\"type\":\"info\"});", html);
             Assert.Contains("$(\"#MainForm\").triggerHandler(\"messagesend\",{\"text\":\"Two items have no title.\",\"type\":\"warning\"});", html);
+            Assert.Contains("alert(\"Messages sent\");", html);
         }
 
         [Fact]
@@ -127,6 +128,7 @@ namespace Tests
             Assert.Contains("<li><a href='#'><span>Details</span></a></li><li><a href='#'><span>Stock</span></a></li>", page);
             Assert.Contains("$(\"#Import\").progressbar({\"value\":40,\"showLabel\":true", page);
             Assert.Contains("<span>Catalog</span>", page);
+            Assert.Contains("$(\"#Save\").spinner({\"text\":\"Saving\",\"type\":\"global\"", page);
             Assert.Contains("{\"id\":\"Chair\",\"name\":\"Chair\",\"image\":\"/sitecore/shell/themes/standard/Applications/48x48/chair.png\"", page);
             Assert.Contains("<legend><span>More about the catalog</span></legend><div>Prices include tax.</div>", page);
             Assert.Contains("value=\"Bench\" /><label for=\"Choice_4\">Bench</label>", page);

@@ -34,7 +34,7 @@ namespace Tests
         {
             string editing = Text(site.PostBack("EditProduct"));
             Assert.Contains("<input type=\"text\" value=\"Armchair\" name=\"ProductEditor$Title\"", editing);
-            return Text(site.PostBack(editing, "SaveProduct", false, fields));
+            return Text(site.PostBack(ExampleSite.Url, editing, "SaveProduct", false, fields));
         }
 
         [Fact]

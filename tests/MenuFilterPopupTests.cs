@@ -38,6 +38,14 @@ namespace Tests
         }
 
         [Fact]
+        public void ContextSwitcherKeepsTheUsersChoice()
+        {
+            Post("Views", "command:Views$tiles$");
+
+            Assert.Contains("{\"state\":3,\"accessKey\":\"\",\"attr\":[],\"group\":\"\",\"icon\":\"\",\"title\":\"Tiles\"", Post("Save", ""));
+        }
+
+        [Fact]
         public void FilterPredicateIsWrittenByEachSerializer()
         {
             string page = Post("ProductFilter", "change", "ProductFilter$filter", Filter);
@@ -82,6 +90,21 @@ namespace Tests
             Assert.Contains("<span id=\"ctl00_BackLabel\">Back</span>", popup);
             Assert.Contains("Product details", popup);
             Assert.Contains("<div id=\"ctl00_PopupContent\" class=\"popup-content\">", popup);
+        }
+
+        [Fact]
+        public void PopupOpensWithItsParametersAndItsAnswerComesBack()
+        {
+            string asked = Post("Pick", "");
+            string handle = System.Text.RegularExpressions.Regex.Match(asked, "PopupExample.aspx\\?hdl=(\\w+)").Groups[1].Value;
+            string popupPath = "/PopupExample.aspx?hdl=" + handle;
+            string popup = site.Get(popupPath);
+
+            Assert.Contains(".prependTo($('form')).popupdialog().bind(\"popupdialogclose\",function(e,a){", asked);
+            Assert.Contains("<span id=\"ctl00_content_Product\">Armchair</span>", popup);
+            Assert.Contains("$(\"#ctl00_popupForm\").trigger(\"popupdialogclose\",{\"result\":\"Oak\",\"updated\":false});",
+                site.PostBack(ExampleSite.Root + popupPath, popup, "ctl00$buttons$Choose", false).Content.ReadAsStringAsync().Result);
+            Assert.Contains("<span id=\"Status\">Picked Oak</span>", Post("Pick", "", "__POPUPRESULT", "Oak"));
         }
 
         [Fact]

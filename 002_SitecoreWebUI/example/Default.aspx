@@ -10,6 +10,10 @@
     <asp:Button ID="Delete" runat="server" Text="Delete" OnClick="Delete_Click" UseSubmitBehavior="false" />
     <asp:Button ID="Save" runat="server" Text="Save" OnClick="Save_Click" UseSubmitBehavior="false" />
     <asp:Button ID="Leave" runat="server" Text="Leave" OnClick="Leave_Click" UseSubmitBehavior="false" />
+    <asp:Button ID="Pick" runat="server" Text="Pick a material" OnClick="Pick_Click" UseSubmitBehavior="false" />
+    <sc:Spinner ID="SaveSpinner" runat="server" TargetControlId="Save" Text="Saving" />
+    <sc:ContextSwitcher ID="Views" runat="server" DataSourceID="ViewSource" IsPersonalizable="true" />
+    <asp:ObjectDataSource ID="ViewSource" runat="server" TypeName="Example.Menus" SelectMethod="Views" />
     <p><asp:Label ID="Status" runat="server" Text="Nothing done yet" /></p>
     <fieldset>
       <legend>Product</legend>

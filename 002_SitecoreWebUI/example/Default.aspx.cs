@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Web.UI;
@@ -153,6 +154,7 @@ namespace Example
     {
       ScriptManager.GetCurrent(this).Info("The list was saved.");
       ScriptManager.GetCurrent(this).Warning("Two items have no title.");
+      ScriptManager.GetCurrent(this).Alert("Messages sent");
     }
 
     protected void Delete_Click(object sender, EventArgs e)
@@ -168,6 +170,19 @@ namespace Example
     {
       this.Status.Text = "Saved";
       ScriptManager.GetCurrent(this).UpdateControl(this.Status);
+    }
+
+    /// <summary>
+    /// Opens the popup page with the product in its parameters; its answer comes with the next
+    /// postback.
+    /// </summary>
+    protected void Pick_Click(object sender, EventArgs e)
+    {
+      string material;
+      if (ScriptManager.GetCurrent(this).ShowPopup("/PopupExample.aspx", new NameValueCollection { { "product", "Armchair" } }, out material))
+      {
+        this.Status.Text = "Picked " + material;
+      }
     }
 
     protected void Leave_Click(object sender, EventArgs e)
@@ -223,6 +238,11 @@ namespace Example
       return new[] { new MenuEntry { Name = "home", DisplayName = "Home", Action = "/Default.aspx" } };
     }
 
+    public IEnumerable<MenuEntry> Views()
+    {
+      return new[] { new MenuEntry { Name = "list", DisplayName = "List" }, new MenuEntry { Name = "tiles", DisplayName = "Tiles" } };
+    }
+
     public IEnumerable<MenuEntry> Actions()
     {
       return new[] { new MenuEntry { Name = "archive", DisplayName = "Archive", Action = "product:archive(reason=season)" } };
@@ -248,6 +268,26 @@ namespace Example
       var action = (ActionContext)context.CustomData;
       var label = (Label)action.Owner.Page.FindControl("ActionResult");
       label.Text = "Archived for " + context.Parameters["reason"];
+    }
+  }
+
+  /// <summary>
+  /// The popup page: it shows the product that its opener passed, and closes with the chosen
+  /// material.
+  /// </summary>
+  public class PopupExample : PopupSmartPage
+  {
+    protected Label Product;
+
+    protected override void OnLoad(EventArgs e)
+    {
+      base.OnLoad(e);
+      this.Product.Text = this.Parameters["product"];
+    }
+
+    protected void Choose_Click(object sender, EventArgs e)
+    {
+      this.Close("Oak");
     }
   }
 }

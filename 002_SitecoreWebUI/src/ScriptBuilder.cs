@@ -97,9 +97,13 @@ namespace Sitecore.Web.UI
       return this;
     }
 
+    /// <summary>
+    /// Adds a function of the parameters as an argument; without parameters, the script itself, such
+    /// as a call that gives the argument.
+    /// </summary>
     public ScriptBuilder FunctionArgument(string body, params string[] parameters)
     {
-      return this.Argument(Function(body, parameters), false);
+      return this.Argument(parameters == null || parameters.Length == 0 ? body : Function(body, parameters), false);
     }
 
     /// <summary>
