@@ -12,7 +12,7 @@ namespace Sitecore.Web.UI.WebControls
 
   /// <summary>
   /// A field control that wraps a list control and fills it with the items that its Source selects:
-  /// a query, or the ID of the item whose children are listed. The value is the selected items'
+  /// a query, or the ID or path of the item whose children are listed. The value is the selected items'
   /// values, '|'-separated.
   /// </summary>
   public abstract class ListControl : WebControl, IFieldControl, INamingContainer
@@ -58,7 +58,7 @@ namespace Sitecore.Web.UI.WebControls
       }
 
       this.Visible = visible;
-      this.Enabled = enabled && !readOnly;
+      this.Enabled = enabled;
       this.InnerListControl.Enabled = this.Enabled;
       return this;
     }
@@ -89,7 +89,6 @@ namespace Sitecore.Web.UI.WebControls
     protected override void OnInit(EventArgs e)
     {
       base.OnInit(e);
-      this.listValueField = this.InnerListControl.DataValueField;
       this.InnerListControl.DataBound += (s, a) => this.SetValue(this.selected);
       this.Controls.Add(this.InnerListControl);
     }
@@ -99,6 +98,7 @@ namespace Sitecore.Web.UI.WebControls
     /// </summary>
     public override void DataBind()
     {
+      this.listValueField = this.listValueField ?? this.InnerListControl.DataValueField;
       this.SelectDataSource.SelectCommand = this.Source;
       this.InnerListControl.DataValueField = this.listValueField;
       base.DataBind();
