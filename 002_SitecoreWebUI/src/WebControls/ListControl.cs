@@ -89,6 +89,7 @@ namespace Sitecore.Web.UI.WebControls
     protected override void OnInit(EventArgs e)
     {
       base.OnInit(e);
+      this.listValueField = this.InnerListControl.DataValueField;
       this.InnerListControl.DataBound += (s, a) => this.SetValue(this.selected);
       this.Controls.Add(this.InnerListControl);
     }
@@ -98,7 +99,6 @@ namespace Sitecore.Web.UI.WebControls
     /// </summary>
     public override void DataBind()
     {
-      this.listValueField = this.listValueField ?? this.InnerListControl.DataValueField;
       this.SelectDataSource.SelectCommand = this.Source;
       this.InnerListControl.DataValueField = this.listValueField;
       base.DataBind();
