@@ -30,7 +30,7 @@ namespace Sitecore.Diagnostics
             lock (Lock)
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(file));
-                File.AppendAllText(file, string.Format("{0:u} {1} {2}{3}", DateTime.Now, level, message, System.Environment.NewLine));
+                File.AppendAllText(file, string.Format("{0:u} {1} {2}{3}", DateTime.UtcNow, level, message, System.Environment.NewLine));
             }
         }
     }
