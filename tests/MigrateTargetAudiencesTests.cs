@@ -8,16 +8,6 @@ namespace Tests
     [Collection("upgrade site")]
     public class MigrateTargetAudiencesTests
     {
-        private static XElement Item(XDocument content, string name)
-        {
-            return content.Descendants("item").Single(i => (string)i.Attribute("name") == name);
-        }
-
-        private static string Field(XElement item, string name)
-        {
-            return item.Elements("field").Where(f => (string)f.Attribute("name") == name).Select(f => f.Value).SingleOrDefault() ?? "";
-        }
-
         [Fact]
         public void RolesBecomeListsThatMessagesActionsAndFormsThenUse()
         {
@@ -33,19 +23,18 @@ namespace Tests
             Assert.Equal(new[] { "alice@example.com", "dave@example.com" }, lists["Newsletter Subscribers"].Elements("contact").Select(c => (string)c.Attribute("identifier")));
             Assert.Equal(new[] { "erin@example.com" }, lists["Newsletter Unsubscribed"].Elements("contact").Select(c => (string)c.Attribute("identifier")));
 
-            var spring = Item(after, "Spring Sale");
-            Assert.Equal(listId("Newsletter Subscribers"), Field(spring, "Default Included Recipient List"));
-            Assert.Equal(listId("Newsletter Unsubscribed"), Field(spring, "Excluded Recipient Lists"));
-            Assert.Equal(listId("VIP Customers") + "|" + listId("Newsletter Subscribers"), Field(Item(after, "Newsletter"), "Included Recipient Lists"));
+            Assert.Equal(listId("Newsletter Subscribers"), UpgradeSite.Field(after, "Spring Sale", "Default Included Recipient List"));
+            Assert.Equal(listId("Newsletter Unsubscribed"), UpgradeSite.Field(after, "Spring Sale", "Excluded Recipient Lists"));
+            Assert.Equal(listId("VIP Customers") + "|" + listId("Newsletter Subscribers"), UpgradeSite.Field(after, "Newsletter", "Included Recipient Lists"));
             foreach (string message in new[] { "Spring Sale", "Newsletter", "Autumn Teaser" })
-                Assert.Equal(Field(Item(before, message), "__Updated"), Field(Item(after, message), "__Updated"));
+                Assert.Equal(UpgradeSite.Field(before, message, "__Updated"), UpgradeSite.Field(after, message, "__Updated"));
 
             string shortId = new Sitecore.Data.ID(listId("Newsletter Subscribers")).ToShortID().ToString();
             string unsubscribeShortId = new Sitecore.Data.ID(listId("Newsletter Unsubscribed")).ToShortID().ToString();
             Assert.Equal("subscribe=" + shortId + "&unsubscribe=" + unsubscribeShortId + "&managerRootId=22222222-0000-0000-0000-000000000001",
-                Field(Item(after, "Subscribe to newsletter"), "Parameters"));
+                UpgradeSite.Field(after, "Subscribe to newsletter", "Parameters"));
             Assert.Contains("s:par=\"Recipient Lists=" + System.Web.HttpUtility.UrlEncode(listId("VIP Customers")) + "&amp;Manager root=%7b22222222-0000-0000-0000-000000000001%7d&amp;Exclude Lists\"",
-                Field(Item(after, "Subscribe"), "__Renderings"));
+                UpgradeSite.Field(after, "Subscribe", "__Renderings"));
         }
 
         [Fact]

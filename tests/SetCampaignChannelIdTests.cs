@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using System.Xml.Linq;
 using Sitecore.EmailCampaign.UpgradeTool;
 using Sitecore.Modules.EmailCampaign;
@@ -14,8 +13,7 @@ namespace Tests
 
         private static string ChannelOf(string campaign)
         {
-            var item = XDocument.Load(UpgradeSite.ContentFile).Descendants("item").Single(i => (string)i.Attribute("name") == campaign);
-            return item.Elements("field").Where(f => (string)f.Attribute("name") == "Channel").Select(f => f.Value).SingleOrDefault() ?? "";
+            return UpgradeSite.Field(XDocument.Load(UpgradeSite.ContentFile), campaign, "Channel");
         }
 
         [Fact]

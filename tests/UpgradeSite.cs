@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Web;
 using System.Xml.Linq;
 using Sitecore.EmailCampaign.UpgradeTool.UI;
@@ -31,6 +32,15 @@ namespace Tests
         public static XElement Lists
         {
             get { return XDocument.Load(Path.Combine(Root, "App_Data", "lists.xml")).Root; }
+        }
+
+        /// <summary>
+        /// The value of an item's field in the content, empty where the item has no such field.
+        /// </summary>
+        public static string Field(XDocument content, string itemName, string fieldName)
+        {
+            var item = content.Descendants("item").Single(i => (string)i.Attribute("name") == itemName);
+            return item.Elements("field").Where(f => (string)f.Attribute("name") == fieldName).Select(f => f.Value).SingleOrDefault() ?? "";
         }
 
         public static void ResetData()
