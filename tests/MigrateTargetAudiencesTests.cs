@@ -9,7 +9,7 @@ namespace Tests
     public class MigrateTargetAudiencesTests
     {
         [Fact]
-        public void RolesBecomeListsThatMessagesActionsAndFormsThenUse()
+        public void RolesBecomeListsThatMessagesActionsAndFormsThenUseAndWhatCannotBeMappedIsReported()
         {
             var page = new MigrateTargetAudiences();
             string frame = UpgradeSite.Deploy(page, page.PerformUpgrade);
@@ -20,6 +20,12 @@ namespace Tests
 
             Assert.Contains("The migration of target audiences started.", frame);
             Assert.Contains("The migration of target audiences finished.", frame);
+            Assert.Contains("<div class=\"Error\">ERROR: Role: extranet\\Former Customers Can&#39;t convert to ContactList.", frame);
+            Assert.Contains("<div class=\"Error\">ERROR: Message ID: {33333333-0000-0000-0000-000000000002} Can&#39;t find created ContactList for the role extranet\\Former Customers", frame);
+            Assert.Contains("<div class=\"Warning\">WARN: Message ID: {33333333-0000-0000-0000-000000000004} Target audience not set.", frame);
+            Assert.Contains("<div class=\"Warning\">WARN: TargetAudience ID: {99999999-0000-0000-0000-000000000009} Can&#39;t create or find target audience", frame);
+            Assert.Contains("Association not found", frame);
+            Assert.Contains("..Assigning contact lists to the message Autumn Teaser", frame);
             Assert.Equal(new[] { "alice@example.com", "dave@example.com" }, lists["Newsletter Subscribers"].Elements("contact").Select(c => (string)c.Attribute("identifier")));
             Assert.Equal(new[] { "erin@example.com" }, lists["Newsletter Unsubscribed"].Elements("contact").Select(c => (string)c.Attribute("identifier")));
 
@@ -35,20 +41,6 @@ namespace Tests
                 UpgradeSite.Field(after, "Subscribe to newsletter", "Parameters"));
             Assert.Contains("s:par=\"Recipient Lists=" + System.Web.HttpUtility.UrlEncode(listId("VIP Customers")) + "&amp;Manager root=%7b22222222-0000-0000-0000-000000000001%7d&amp;Exclude Lists\"",
                 UpgradeSite.Field(after, "Subscribe", "__Renderings"));
-        }
-
-        [Fact]
-        public void WhatCannotBeMappedIsReportedAndTheRestGoesOn()
-        {
-            var page = new MigrateTargetAudiences();
-            string frame = UpgradeSite.Deploy(page, page.PerformUpgrade);
-
-            Assert.Contains("<div class=\"Error\">ERROR: Role: extranet\\Former Customers Can&#39;t convert to ContactList.", frame);
-            Assert.Contains("<div class=\"Error\">ERROR: Message ID: {33333333-0000-0000-0000-000000000002} Can&#39;t find created ContactList for the role extranet\\Former Customers", frame);
-            Assert.Contains("<div class=\"Warning\">WARN: Message ID: {33333333-0000-0000-0000-000000000004} Target audience not set.", frame);
-            Assert.Contains("<div class=\"Warning\">WARN: TargetAudience ID: {99999999-0000-0000-0000-000000000009} Can&#39;t create or find target audience", frame);
-            Assert.Contains("Association not found", frame);
-            Assert.Contains("..Assigning contact lists to the message Autumn Teaser", frame);
         }
     }
 }
