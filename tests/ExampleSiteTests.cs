@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -27,6 +28,10 @@ namespace Tests
             Assert.Equal("<span id=\"Status\">Saved</span>", (string)json["controls"]["Status"]);
             Assert.StartsWith("<input value=", (string)json["controls"]["__EVENTVALIDATION"]);
             Assert.Contains(json["scripts"], s => ((string)s).StartsWith("$(\"#Notifications\").notification("));
+
+            string Hidden(string id) => Regex.Match((string)json["controls"][id], "value=\"([^\"]*)\"").Groups[1].Value;
+            string next = site.PostBack(ExampleSite.Url, "", "", false, "__VIEWSTATE", Hidden("__VIEWSTATE"), "__EVENTVALIDATION", Hidden("__EVENTVALIDATION")).Content.ReadAsStringAsync().Result;
+            Assert.Contains("<span id=\"Status\">Saved</span>", next);
         }
 
         [Fact]
@@ -83,6 +88,7 @@ namespace Tests
             Assert.Contains("data-val-range-max=\"100\"", page);
             Assert.Contains("<span id=\"CheckResult\">Title is required; Quantity is between 1 and 100</span>", page);
             Assert.Contains("<span id=\"CheckResult\">Give the product a name</span>", site.PostBack("Check", false, "ProductTitle", "New product", "Quantity", "5").Content.ReadAsStringAsync().Result);
+            Assert.Contains("<span id=\"CheckResult\">No digits</span>", site.PostBack("Check", false, "ProductTitle", "Chair5", "Quantity", "5").Content.ReadAsStringAsync().Result);
             Assert.Contains("<span id=\"CheckResult\">Valid</span>", site.PostBack("Check", false, "ProductTitle", "Chair", "Quantity", "5").Content.ReadAsStringAsync().Result);
         }
     

@@ -64,8 +64,9 @@ namespace Example
       this.Variants.DataSource = new[] { Sitecore.Context.ContentDatabase.GetItem("/sitecore/content/Armchair") };
       this.Variants.DataBind();
 
-      this.AddValidators(this.ProductTitle, "Title", new RequiredFieldValidator { InitialValue = "New product", ErrorMessage = "Give the product a name" },
-        new CustomValidator { ClientValidationFunction = "noDigits", ErrorMessage = "No digits" });
+      var noDigits = new CustomValidator { ClientValidationFunction = "noDigits", ErrorMessage = "No digits" };
+      noDigits.ServerValidate += (s, a) => a.IsValid = !a.Value.Any(char.IsDigit);
+      this.AddValidators(this.ProductTitle, "Title", new RequiredFieldValidator { InitialValue = "New product", ErrorMessage = "Give the product a name" }, noDigits);
       this.AddValidators(this.Quantity, "Quantity");
     }
 

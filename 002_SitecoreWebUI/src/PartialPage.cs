@@ -76,7 +76,7 @@ namespace Sitecore.Web.UI
       this.Page.Response.End();
     }
 
-    private static readonly string hiddenSystemFieldsRegex = "<input .*?id=\"(__VIEWSTATE|__EVENTVALIDATION)\" .*?/>";
+    private static readonly string hiddenSystemFieldsRegex = "<input [^>]*?id=\"(__VIEWSTATE|__EVENTVALIDATION)\" [^>]*?/>";
     private static readonly string valueAndIdAttributeRegex = "(?<=\\b(id|value)=\")[^\"]*";
     private JsonTextWriter responseWriter;
 
