@@ -102,8 +102,9 @@ namespace Tests
 
             Assert.Contains(".prependTo($('form')).popupdialog().bind(\"popupdialogclose\",function(e,a){", asked);
             Assert.Contains("<span id=\"ctl00_content_Product\">Armchair</span>", popup);
-            Assert.Contains("$(\"#ctl00_popupForm\").trigger(\"popupdialogclose\",{\"result\":\"Oak\",\"updated\":false});",
-                site.PostBack(ExampleSite.Root + popupPath, popup, "ctl00$buttons$Choose", false).Content.ReadAsStringAsync().Result);
+            var chosen = JObject.Parse(site.PostBack(ExampleSite.Root + popupPath, popup, "ctl00$buttons$Choose", true).Content.ReadAsStringAsync().Result);
+            Assert.StartsWith("<div id=\"ctl00_Popup\" class=\"popup\">", (string)chosen["controls"]["ctl00_Popup"]);
+            Assert.Contains("$(\"#ctl00_popupForm\").trigger(\"popupdialogclose\",{\"result\":\"Oak\",\"updated\":false});", chosen["scripts"].Values<string>());
             Assert.Contains("<span id=\"Status\">Picked Oak</span>", Post("Pick", "", "__POPUPRESULT", "Oak"));
         }
 

@@ -50,7 +50,8 @@ namespace Sitecore.Web.UI
     protected override void OnInit(EventArgs e)
     {
       base.OnInit(e);
-      this.Page.PreRenderComplete += this.OnPreRenderComplete;
+      // The mark is set at PreRender, before the request handler applies its attributes at PreRenderComplete.
+      this.Page.PreRender += this.OnPreRenderComplete;
       // Runs at init so the label text is set before the page renders.
       this.BackLabel.Text = Translate.Text("Back");
       this.InitializeLeaveWithoutSavingWarning();
@@ -61,7 +62,7 @@ namespace Sitecore.Web.UI
       if (this.Page.IsPostBack)
       {
         var request = this.Page.GetRequestHandler();
-        if (request != null && request.HasAttribute(Constants.UpdateControlsAttributeKey) && !request.HasAttribute(Constants.UpdateControlsAttributeKey))
+        if (request != null && string.IsNullOrEmpty(request.GetAttribute(Constants.UpdateControlsAttributeKey)))
         {
           request.SetAttribute(Constants.UpdateControlsAttributeKey, this.Popup.UniqueID);
         }
