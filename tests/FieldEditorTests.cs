@@ -79,8 +79,18 @@ namespace Tests
         }
     }
 
+    [Collection("upgrade site")]
     public class ModelBinderTests
     {
+        private class Product : Sitecore.Data.Items.CustomItem
+        {
+            public Product(Sitecore.Data.Items.Item item) : base(item)
+            {
+            }
+
+            public int Stock { get; set; }
+        }
+
         [BindModel(typeof(ItemModelBinder))]
         private class BoundByAttribute
         {
@@ -110,6 +120,21 @@ namespace Tests
 
             Assert.Equal(7, model.Count);
             Assert.Equal(7, binder.GetValue(model, "Count"));
+        }
+
+        [Fact]
+        public void TypedItemBindsItsFieldsToTheItemAndTheRestToItsOwnProperties()
+        {
+            UpgradeSite.ResetData();
+            System.IO.File.WriteAllText(UpgradeSite.ContentFile, "<item id='{11111111-0000-0000-0000-000000000001}' name='sitecore' template='Root'><item id='{C0000000-0000-0000-0000-000000000001}' name='Chair' template='Product'><field id='{C0000000-0000-0000-0000-0000000000F1}' name='Title'>Chair</field></item></item>");
+            var product = new Product(Sitecore.Configuration.Factory.GetDatabase("master").GetItem("{C0000000-0000-0000-0000-000000000001}"));
+            var binder = Binder.Current.GetModelBinderFactory().GetBinder(typeof(Product));
+            binder.BindToModel(product, new System.Collections.Hashtable { { "Title", "Armchair" }, { "Stock", "3" } });
+
+            Assert.Equal("Armchair", UpgradeSite.Field(XDocument.Load(UpgradeSite.ContentFile), "Chair", "Title"));
+            Assert.Equal("Armchair", product["Title"]);
+            Assert.Equal(3, product.Stock);
+            Assert.Equal(3, binder.GetValue(product, "Stock"));
         }
     }
 }

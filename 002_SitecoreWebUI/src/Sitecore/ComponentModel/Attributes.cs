@@ -386,7 +386,7 @@ namespace Sitecore.ComponentModel
 
                     if (handlerValue == null)
                     {
-                        handlerValue = base.GetValue(model, property);
+                        handlerValue = new DefaultModelBinder().GetValue(model, property);
                     }
 
                     return handlerValue;
@@ -419,7 +419,7 @@ namespace Sitecore.ComponentModel
 
                     this.UpdateDelegateProperties(model.InnerItem, values);
 
-                    base.BindToModel((object)model, values);
+                    new DefaultModelBinder().BindToModel(model, values);
                 }
                 catch
                 {
