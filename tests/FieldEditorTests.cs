@@ -45,7 +45,7 @@ namespace Tests
             Assert.Contains("<div class='editor-ro editor-ro-fieldreadtemplate'>Matte</div><span class=\"title\">Finish</span>", reading);
 
             string saved = SaveEdited(
-                "ProductEditor$Title", "Lounge chair",
+                "ProductEditor$Title", "Lounge <script>chair</script>",
                 "ProductEditor$Description$ctl00", "<p>Deeper</p>",
                 "ProductEditor$Available", "04/15/2025",
                 "ProductEditor$Category$DropDownList_Name", "Tables",
@@ -56,7 +56,8 @@ namespace Tests
                 "ProductEditor$Section$tree$selected", "{E0000000-0000-0000-0000-000000000005}");
 
             Assert.Contains("<span id=\"EditorStatus\">Saved Title, Description, Available, Category, Materials, Updated, Opens, Finish, Photo, Section</span>", saved);
-            Assert.Equal("Lounge chair", Field("Title"));
+            Assert.Contains("<div class='editor-ro editor-ro-fieldreadtemplate'>Lounge &lt;script&gt;chair&lt;/script&gt;</div><span class=\"title\">Title</span>", site.Get("/Default.aspx"));
+            Assert.Equal("Lounge <script>chair</script>", Field("Title"));
             Assert.Equal("<p>Deeper</p>", Field("Description"));
             Assert.Equal("20250415T000000", Field("Available"));
             Assert.Equal("Tables", Field("Category"));

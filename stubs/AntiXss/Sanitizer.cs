@@ -1,6 +1,6 @@
 // Stand-in for the AntiXSS library's sanitizer and encoder: the sanitizer hands on to HtmlSanitizer,
-// the encoder to the framework's AntiXssEncoder.
-using System.Web.Security.AntiXss;
+// the encoder to the framework's WebUtility, which Mono has too.
+using System.Net;
 
 namespace Microsoft.Security.Application
 {
@@ -16,7 +16,7 @@ namespace Microsoft.Security.Application
     {
         public static string HtmlEncode(string input)
         {
-            return AntiXssEncoder.HtmlEncode(input, false);
+            return WebUtility.HtmlEncode(input);
         }
     }
 }
