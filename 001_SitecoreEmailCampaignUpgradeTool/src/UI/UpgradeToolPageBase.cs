@@ -11,7 +11,7 @@ namespace Sitecore.EmailCampaign.UpgradeTool.UI
     public abstract class UpgradeToolPageBase : System.Web.UI.Page
     {
         protected Button PerformStep;
-        protected HtmlGenericControl LogArea;
+        protected HtmlControl LogArea;
 
         protected UpgradeToolPageBase()
         {
