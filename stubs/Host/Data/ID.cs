@@ -30,11 +30,6 @@ namespace Sitecore.Data
             return id == null || id.Guid == Guid.Empty;
         }
 
-        public static ID Parse(string id)
-        {
-            return new ID(id);
-        }
-
         public ShortID ToShortID()
         {
             return new ShortID(Guid);

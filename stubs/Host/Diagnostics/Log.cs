@@ -9,11 +9,6 @@ namespace Sitecore.Diagnostics
     {
         private static readonly object Lock = new object();
 
-        public static void Info(string message, object owner)
-        {
-            Write("INFO", message);
-        }
-
         public static void Warn(string message, object owner)
         {
             Write("WARN", message);

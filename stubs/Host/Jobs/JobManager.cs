@@ -11,16 +11,12 @@ namespace Sitecore.Jobs
         public JobOptions(string jobName, string category, string siteName, object obj, string methodName)
         {
             JobName = jobName;
-            Category = category;
-            SiteName = siteName;
             Object = obj;
             MethodName = methodName;
             EnableSecurity = true;
         }
 
         public string JobName { get; private set; }
-        public string Category { get; private set; }
-        public string SiteName { get; private set; }
         public object Object { get; private set; }
         public string MethodName { get; private set; }
         public bool EnableSecurity { get; set; }
@@ -39,13 +35,6 @@ namespace Sitecore.Jobs
         }
 
         public JobOptions Options { get; private set; }
-
-        public Exception Exception { get; private set; }
-
-        public bool IsDone
-        {
-            get { return !thread.IsAlive; }
-        }
 
         internal void Start()
         {
@@ -68,7 +57,6 @@ namespace Sitecore.Jobs
             }
             catch (Exception ex)
             {
-                Exception = ex;
                 if (Options.WriteToLog)
                     Diagnostics.Log.Error("Job " + Options.JobName + " failed", ex, this);
             }

@@ -24,12 +24,6 @@ namespace Sitecore.Text
             set { Parameters[name] = value; }
         }
 
-        public string Add(string name, string value)
-        {
-            Parameters[name] = value;
-            return ToString();
-        }
-
         public override string ToString()
         {
             string query = string.Join("&", Parameters.AllKeys.Select(k => HttpUtility.UrlEncode(k) + "=" + HttpUtility.UrlEncode(Parameters[k])));

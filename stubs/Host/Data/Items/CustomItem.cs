@@ -8,11 +8,6 @@ namespace Sitecore.Data.Items
         {
         }
 
-        public ID ID
-        {
-            get { return InnerItem.ID; }
-        }
-
         public string this[string fieldName]
         {
             get { return InnerItem[fieldName]; }

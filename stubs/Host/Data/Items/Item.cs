@@ -199,11 +199,8 @@ namespace Sitecore.Data.Items
             this.item = item;
         }
 
-        public bool IsEditing { get; private set; }
-
         public void BeginEdit()
         {
-            IsEditing = true;
             original = new XElement(item.Element);
         }
 
@@ -212,7 +209,6 @@ namespace Sitecore.Data.Items
         /// </summary>
         public void CancelEdit()
         {
-            IsEditing = false;
             if (original == null)
                 return;
             item.Element.ReplaceAttributes(original.Attributes());
@@ -225,7 +221,6 @@ namespace Sitecore.Data.Items
         /// </summary>
         public bool EndEdit()
         {
-            IsEditing = false;
             item[FieldIDs.Updated] = DateTime.UtcNow.ToString("yyyyMMddTHHmmssZ");
             item.Save();
             return true;
@@ -255,11 +250,6 @@ namespace Sitecore.Data.Items
         public ItemPath(Item item)
         {
             this.item = item;
-        }
-
-        public string FullPath
-        {
-            get { return item.Parent == null ? "/" + item.Name : item.Parent.Paths.FullPath + "/" + item.Name; }
         }
 
         /// <summary>

@@ -8,11 +8,8 @@ namespace Sitecore.Data.Items
     {
         public ItemChanges(Item item)
         {
-            Item = item;
             FieldValues = new Dictionary<ID, string>();
         }
-
-        public Item Item { get; private set; }
 
         public Dictionary<ID, string> FieldValues { get; private set; }
 

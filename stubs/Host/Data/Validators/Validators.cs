@@ -35,10 +35,7 @@ namespace Sitecore.Data.Validators
     {
         public ValidatorOptions(bool blocking)
         {
-            Blocking = blocking;
         }
-
-        public bool Blocking { get; private set; }
     }
 
     public class FieldDescriptor
@@ -46,13 +43,10 @@ namespace Sitecore.Data.Validators
         public FieldDescriptor(Item item, string fieldName)
         {
             Item = item;
-            FieldName = fieldName;
             FieldID = item.Fields[fieldName] == null ? ID.Null : item.Fields[fieldName].ID;
         }
 
         public Item Item { get; private set; }
-
-        public string FieldName { get; private set; }
 
         public ID FieldID { get; private set; }
     }

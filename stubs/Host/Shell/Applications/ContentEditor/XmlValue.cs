@@ -24,11 +24,6 @@ namespace Sitecore.Shell.Applications.ContentEditor
             return (string)element.Attribute(name) ?? string.Empty;
         }
 
-        public void SetAttribute(string name, string value)
-        {
-            element.SetAttributeValue(name, value);
-        }
-
         public override string ToString()
         {
             return element.HasAttributes || element.HasElements ? element.ToString(SaveOptions.DisableFormatting) : string.Empty;

@@ -20,11 +20,8 @@ namespace Sitecore.Shell.Framework.Commands
     {
         public CommandContext(params Item[] items)
         {
-            Items = items;
             Parameters = new NameValueCollection();
         }
-
-        public Item[] Items { get; private set; }
 
         public NameValueCollection Parameters { get; private set; }
 
