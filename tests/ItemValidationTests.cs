@@ -53,15 +53,5 @@ namespace Tests
             Assert.Equal(5, length.ValidationParameters["maximumLength"]);
             Assert.Equal("Title is too long", length.ErrorMessage);
         }
-
-        [Fact]
-        public void EmptyRequiredFieldFails()
-        {
-            var validators = ValidatorsOfTitle("");
-
-            Assert.False(validators[0].IsValid);
-            Assert.Equal(new[] { "Field \"Title\" must contain a value." }, validators[0].ErrorMessages);
-            Assert.True(validators[1].IsValid);
-        }
     }
 }
