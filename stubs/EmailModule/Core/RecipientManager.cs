@@ -46,9 +46,7 @@ namespace Sitecore.Modules.EmailCampaign.Core
 
         private void Set(string field, string value)
         {
-            item.Editing.BeginEdit();
-            item[field] = value;
-            item.Editing.EndEdit();
+            item.Edit(i => i[field] = value);
         }
     }
 }
