@@ -111,6 +111,8 @@ namespace Tests
             var second = GridPage(2, 2, "Name", "asc");
             Assert.Equal(new[] { "Lamp", "Shelf" }, second["rows"].Select(r => (string)r["cell"][0]));
             Assert.Null(second["rows"][0]["cellclasses"]);
+            string selected = site.PostBack("Save", false, "Products_selected", "1,,asc,,Chair").Content.ReadAsStringAsync().Result;
+            Assert.Contains("\"name\":\"Products\",\"page\":0,\"selected\":\"Chair\",\"rowNum\"", selected);
         }
 
         [Fact]
@@ -132,6 +134,7 @@ namespace Tests
             Assert.Contains("\"colModel\":[{\"name\":\"Name\",\"index\":\"Name\",\"sortable\":true}", page);
             Assert.Contains("{\"Url\":\"\",\"Title\":\"Bench\",\"Icon\":\"\",\"Index\":5}", page);
             Assert.Contains("<li><a href='#'><span>Details</span></a></li><li><a href='#'><span>Stock</span></a></li>", page);
+            Assert.Contains("$(\"#Sections\").tabstrip({\"active\":1})", page);
             Assert.Contains("$(\"#Import\").progressbar({\"value\":40,\"showLabel\":true", page);
             Assert.Contains("<span>Catalog</span>", page);
             Assert.Contains("$(\"#Save\").spinner({\"text\":\"Saving\",\"type\":\"global\"", page);

@@ -34,6 +34,7 @@ namespace Tests
         {
             string editing = Text(site.PostBack("EditProduct"));
             Assert.Contains("<input type=\"text\" value=\"Armchair\" name=\"ProductEditor$Title\"", editing);
+            Assert.Contains("scClientID = 'ProductEditor_Description_0'", editing);
             return Text(site.PostBack(ExampleSite.Url, editing, "SaveProduct", false, fields));
         }
 
@@ -77,6 +78,15 @@ namespace Tests
             Assert.Contains("data-val-error=\"Field &amp;quot;Title&amp;quot; must contain a value.\"", refused);
             Assert.Contains("<span id=\"EditorStatus\"></span>", refused);
             Assert.Equal("Armchair", Field("Title"));
+        }
+
+        [Fact]
+        public void SectionOutsideTheTreeRootIsSaved()
+        {
+            string saved = SaveEdited("ProductEditor$Title", "Armchair", "ProductEditor$Available", "03/01/2025", "ProductEditor$Section$tree$selected", "{E0000000-0000-0000-0000-000000000021}");
+
+            Assert.Contains("<span id=\"EditorStatus\">Saved ", saved);
+            Assert.Equal("{E0000000-0000-0000-0000-000000000021}", Field("Section"));
         }
     }
 

@@ -18,15 +18,15 @@ namespace Tests
   </item>
   <item id='{C0000000-0000-0000-0000-0000000000A2}' name='Max length 5' template='Validation Rule'>
     <field name='Type'>Sitecore.Data.Validators.FieldValidators.MaxLengthFieldValidator, Host</field>
-    <field name='Parameters'>maxlength=5</field>
+    <field name='Parameters'>PARAMETERS</field>
     <field id='{A3F9C5E2-7B41-4D8A-9E16-2C5B7D0F3A91}' name='Text'>{0} is too long</field>
   </item>
 </item>";
 
-        private static IValidator[] ValidatorsOfTitle(string title)
+        private static IValidator[] ValidatorsOfTitle(string title, string parameters = "maxlength=5")
         {
             UpgradeSite.ResetData();
-            File.WriteAllText(UpgradeSite.ContentFile, Content.Replace("TITLE", title));
+            File.WriteAllText(UpgradeSite.ContentFile, Content.Replace("TITLE", title).Replace("PARAMETERS", parameters));
             var item = Factory.GetDatabase("master").GetItem("{C0000000-0000-0000-0000-000000000001}");
             var validators = ValidationEngines.Engines.GetValidators(item, "[Title]").ToArray();
             foreach (var validator in validators)
@@ -52,6 +52,7 @@ namespace Tests
             Assert.Equal("length", length.ValidationType);
             Assert.Equal(5, length.ValidationParameters["maximumLength"]);
             Assert.Equal("Title is too long", length.ErrorMessage);
+            Assert.Empty(ValidatorsOfTitle("Armchair", "")[1].GetClientValidationRules());
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Tests
             string page = Post("Save", "");
 
             Assert.Contains("$(\"#Navigation\").speakmenu({\"data\":{\"Title\":\"Go to\",\"Items\":[{\"state\":1,\"url\":\"/Default.aspx\"", page);
-            Assert.Contains("\"title\":\"Archive\",\"tooltip\":\"\",\"inlinespinnercontainer\":\"ProductActions\",\"name\":\"ProductActions$archive$\"", page);
+            Assert.Contains("{\"state\":1,\"url\":\"\",\"accessKey\":\"\",\"attr\":[],\"group\":\"\",\"icon\":\"\",\"title\":\"Archive\",\"tooltip\":\"\",\"inlinespinnercontainer\":\"ProductActions\",\"name\":\"ProductActions$archive$\"", page);
             Assert.Contains("<span id=\"ActionResult\">Archived for season</span>", Post("ProductActions", "command:ProductActions$archive$"));
         }
 
@@ -50,6 +50,7 @@ namespace Tests
         {
             string page = Post("ProductFilter", "change", "ProductFilter$filter", Filter);
 
+            Assert.Contains("\"dateFormat\":\"yy-mm-dd\"", page);
             Assert.Contains("query: (contains(@Title, &#39;chair&#39;) and ((@@name = &#39;Armchair&#39;) or @Category != &#39;Tables&#39;))", page);
             Assert.Contains("fast: (@Title = &#39;%chair%&#39; and ((@@name = &#39;Armchair&#39;) or @Category != &#39;Tables&#39;))", page);
             Assert.Contains("objects: (Title LIKE &#39;%chair%&#39; and (Name = &#39;Armchair&#39; or Category &lt;&gt; &#39;Tables&#39;))", page);
@@ -114,6 +115,7 @@ namespace Tests
             string page = Post("Save", "");
 
             Assert.Contains("sc_itemid={E0000000-0000-0000-0000-000000000011}", page);
+            Assert.Contains("<fieldset class='abn-item' display-index='0'><legend><span class='p-title'><span></span></span></legend><div>", page);
             Assert.Contains("</fieldset><span class=\"variant\">Seating</span><fieldset class='abn-item' display-index='1'>", page);
             Assert.Contains("<span class=\"variant\">Tables</span>", page);
         }

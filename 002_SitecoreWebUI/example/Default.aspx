@@ -69,7 +69,7 @@
     <sc:HeaderControl ID="CatalogHeader" runat="server" Title="Catalog" />
     <sc:BreadCrumb ID="Trail" runat="server" DataSourceID="ProductSource" TitleField="Name" />
     <sc:RadioButtons ID="Choice" runat="server" DataSourceID="ProductSource" DataTextField="Name" DataValueField="Name" />
-    <sc:TabStrip ID="Sections" runat="server">
+    <sc:TabStrip ID="Sections" runat="server" Active="1">
       <sc:Tab ID="Details" runat="server" Title="Details">Details of the product</sc:Tab>
       <sc:Tab ID="Stock" runat="server" Title="Stock">Stock of the product</sc:Tab>
     </sc:TabStrip>

@@ -63,7 +63,7 @@ namespace Sitecore.Web.UI
         // carry an old answer.
         script
           .Method("done")
-          .FunctionArgument("$(\"<input id='__CONFIRM' name='__CONFIRM' type='hidden' value='\" + v + \"'/>\").prependTo($('#{0}'));__doPostBack('{1}', '{2}');$('#__CONFIRM:first',  $('#{0}')).remove()".FormatWith(page.Form.ClientID, requestHandl.UniqueID, page.GetRequestArguments()), new[] { "v" });
+          .FunctionArgument("$(\"<input id='__CONFIRM' name='__CONFIRM' type='hidden' value='\" + v + \"'/>\").prependTo($('#{0}'));__doPostBack('{1}', '{2}');$('#__CONFIRM:first',  $('#{0}')).remove()".FormatWith(page.Form.ClientID, requestHandl.UniqueID, HttpUtility.JavaScriptStringEncode(page.GetRequestArguments())), new[] { "v" });
 
         ScriptManager.GetCurrent(page).RegisterStartupScript(script.ToString(), page);
         return DialogResult.None;

@@ -57,8 +57,8 @@ namespace Sitecore.Web.UI
         this.Response.Cache.SetCacheability(HttpCacheability.NoCache);
         this.Response.ContentType = "application/json";
         this.Response.Output.Write("{\"scripts\":[\"window.location.href='");
-        // The location is written as-is between single quotes inside a JSON string.
-        this.Response.Output.Write(location);
+        // The location is escaped for the script's single-quoted string, then for the JSON string.
+        this.Response.Output.Write(HttpUtility.JavaScriptStringEncode(HttpUtility.JavaScriptStringEncode(location)));
         this.Response.Output.Write("'\"]}");
       }
     }

@@ -44,26 +44,26 @@ namespace Sitecore.Web.UI.Validation
 
     private static ModelMetadata GetCachedModelMetadata(object model, string property, Func<ModelMetadata> defaultValue)
     {
-      // The key is "metadata-{model type}-{property}", e.g. "metadata-My.Model-Title", so the
-      // cache is per type and property, not per instance.
-      var key = string.Join("-", new[] { "metadata", model.GetType().ToString(), property });
+      // The key is "metadata-{model type}-{instance}-{property}", e.g. "metadata-My.Model-42-Title":
+      // the metadata holds the model's value, so it is kept per instance, for the request only.
+      var key = string.Join("-", new[] { "metadata", model.GetType().ToString(), System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(model).ToString(), property });
 
       if (HttpContext.Current != null)
       {
         // If the factory throws, nothing is stored and the cast below returns null for this
         // request.
-        if (HttpContext.Current.Cache[key] == null)
+        if (HttpContext.Current.Items[key] == null)
         {
           try
           {
-            HttpContext.Current.Cache[key] = defaultValue();
+            HttpContext.Current.Items[key] = defaultValue();
           }
           catch
           {
           }
         }
 
-        return (ModelMetadata)HttpContext.Current.Cache[key];
+        return (ModelMetadata)HttpContext.Current.Items[key];
       }
 
       // With no HTTP context the metadata is built fresh on every call and is never cached.

@@ -102,10 +102,9 @@ namespace Sitecore.Web.UI.WebControls
         }
       }
 
-      // Inserted before the last control rather than appended, so the last control added so far
-      // stays after the legend and the opening div.
-      container.Controls.AddAt(container.Controls.Count - 1, "</legend>");
-      container.Controls.AddAt(container.Controls.Count - 1, "<div>");
+      // Appended after the legend and the header controls, so the legend closes before the content.
+      container.Controls.Add("</legend>");
+      container.Controls.Add("<div>");
       if (ShowThumbnail)
       {
         var imageUrl = ImageUtil.GetImageUrl(variableItem, "__Thumbnail", ImageDimension.Large);

@@ -227,9 +227,9 @@ namespace Sitecore.Web.UI.WebControls
                                            this.SortDirection == System.Web.UI.WebControls.SortDirection.Ascending ? "asc" : "desc",
                                            string.Empty
                                          };
-        // Braces are trimmed from ids, so "{A1}" becomes "A1". Union drops any id that repeats an
-        // earlier value.
-        parameters = parameters.Union(value.Compact().Select(s => s.Trim('{', '}')));
+        // Braces are trimmed from ids, so "{A1}" becomes "A1". A repeated id is dropped; the fixed
+        // fields stay in place.
+        parameters = parameters.Concat(value.Compact().Select(s => s.Trim('{', '}')).Distinct());
 
         this.Settings = string.Join(",", parameters.ToArray());
       }
@@ -405,7 +405,7 @@ namespace Sitecore.Web.UI.WebControls
           }
           else if (row.DataKeys.Values.Count > 1)
           {
-            key = row.DataKeys.Value.ToString();
+            key = string.Join("|", row.DataKeys.Values.Values.Cast<object>());
           }
         }
 
@@ -519,9 +519,9 @@ namespace Sitecore.Web.UI.WebControls
     {
       if ((this.Page != null) && this.Page.IsPostBack)
       {
-        // Empty entries are removed, so an empty sort column shifts the fields. "0,,asc" gives two
-        // fields and restores nothing. Page size always comes from the request's "rows".
-        var properties = this.Settings.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        // Empty entries are kept, so an empty sort column stays in its place. Page size always comes
+        // from the request's "rows".
+        var properties = this.Settings.Split(',');
         if (properties.Length > 2)
         {
           this.RestoreParameters(properties[0] ?? this.Page.Request["page"], this.Page.Request["rows"], properties[1] ?? this.Page.Request["sidx"], properties[2] ?? this.Page.Request["sord"] ?? "asc");

@@ -726,9 +726,9 @@ namespace Sitecore.Web.UI.WebControls
                             {
                                 IValidator activeValidator = validator;
                                 // Metadata is applied at PreRender, after the control tree is
-                                // final. The captured copy keeps each handler bound to its own
-                                // validator.
-                                control.PreRender += (o, e) => ValidateHelper.ApplyValidationMetadata(this.Page.FindControlByAnyId(controlToFindIdentifier) ?? control, activeValidator);
+                                // final; without an associated control, at the page's PreRender.
+                                // The captured copy keeps each handler bound to its own validator.
+                                (control ?? (Control)this.Page).PreRender += (o, e) => ValidateHelper.ApplyValidationMetadata(this.Page.FindControlByAnyId(controlToFindIdentifier) ?? control, activeValidator);
                             }
                         }
                     }

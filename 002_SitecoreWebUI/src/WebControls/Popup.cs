@@ -4,6 +4,8 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.Design;
@@ -182,14 +184,15 @@ namespace Sitecore.Web.UI.WebControls
       if (!string.IsNullOrEmpty(eventArgument))
       {
         // The argument has the form "command:handle:result:updated", with at most four parts.
-        // Because the split stops at four, a result holding ':' is kept whole in the third part
-        // only when the fourth part follows. For "close:h1:ok:true", the Result is "ok" and
-        // IsItemUpdated is true. An argument with no ':' has only one part, so reading the second
-        // part throws.
+        // The updated flag follows the last ':', so a result holding ':' is kept whole. For
+        // "close:h1:ok:true", the Result is "ok" and IsItemUpdated is true. An argument with no ':'
+        // has only one part, so reading the second part throws.
         string[] strArray = eventArgument.Split(new char[1]
         {
           ':'
-        }, 4);
+        }, 3);
+        if (strArray.Length > 2)
+          strArray = strArray.Take(2).Concat(Regex.Split(strArray[2], ":(?=[^:]*$)")).ToArray();
         if (!string.IsNullOrEmpty(strArray[1]))
           Web.WebUtil.RemoveSessionValue(strArray[1]);
         if (strArray[0] == "cancel")

@@ -175,7 +175,7 @@ namespace Sitecore.Web.UI.WebControls
         // On close, a hidden __POPUPRESULT field with the answer is added to the form, the page
         // posts back to the same handler and arguments, and the field is then removed.
         string jscript = "$(\"<input id='__POPUPRESULT' name='__POPUPRESULT' type='hidden' value='\" + a.result + \"'/>\").prependTo( $('#{0}'));__doPostBack('{1}', '{2}');$('#__POPUPRESULT:first', $('#{0}')).remove();"
-          .FormatWith(P.Form.ClientID, H.UniqueID, P.GetRequestArguments());
+          .FormatWith(P.Form.ClientID, H.UniqueID, HttpUtility.JavaScriptStringEncode(P.GetRequestArguments()));
 
         script = script.FunctionArgument(jscript, "e", "a").Method("open", "popupdialog");
 

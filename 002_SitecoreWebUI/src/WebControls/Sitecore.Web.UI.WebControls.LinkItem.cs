@@ -72,7 +72,7 @@ namespace Sitecore.Web.UI.WebControls
             }
 
             Uri url;
-            if (Uri.TryCreate(value, UriKind.RelativeOrAbsolute, out url))
+            if (!MessageBasedAction.IsMessage(value) && Uri.TryCreate(value, UriKind.RelativeOrAbsolute, out url))
             {
               this.Url = value;
             }
@@ -114,9 +114,11 @@ namespace Sitecore.Web.UI.WebControls
         requireState(this, e);
       }
 
-      // This overwrites whatever a RequireState handler set, because the action's QueryState
-      // decides the final state.
-      this.State = this.Action == null ? ElementState.Enabled : this.Action.QueryState(this.GetContext());
+      // An action's QueryState decides the final state; without an action the state stays as set.
+      if (this.Action != null)
+      {
+        this.State = this.Action.QueryState(this.GetContext());
+      }
     }
 
     // Properties

@@ -26,7 +26,8 @@ namespace Sitecore.Web.UI.WebControls
       }
       set
       {
-        Sitecore.Diagnostics.Assert.IsTrue(value < Tabs.Count, "There is no tab with index " + value);
+        // Markup sets Active before its tabs are parsed, so an empty strip takes any index.
+        Sitecore.Diagnostics.Assert.IsTrue(Tabs.Count == 0 || value < Tabs.Count, "There is no tab with index " + value);
         active = value;
       }
     }

@@ -37,7 +37,8 @@ namespace Sitecore.Web.UI.WebControls
     {
       if (readOnly)
       {
-        return new LiteralControl { Text = Text, Visible = visible };
+        // A password is never shown; other values come already sanitised or encoded from the read template.
+        return new LiteralControl { Text = mode == TextBoxMode.Password ? string.Empty : Text, Visible = visible };
       }
 
       Visible = visible;

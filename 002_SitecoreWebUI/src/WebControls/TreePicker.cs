@@ -137,7 +137,8 @@ namespace Sitecore.Web.UI.WebControls
       var path = id;
       var root = SelectedItem.Database.GetItem(tree.Root);
 
-      if (root == null)
+      // An item outside the root has no path below it.
+      if (root == null || path.IndexOf(root.Paths.LongID, StringComparison.InvariantCulture) < 0)
       {
         return string.Empty;
       }

@@ -42,7 +42,8 @@ namespace Sitecore.Utils
             return collection.Select((t, i) => new { t, i })
                 .Where(o => Equals(o.t, obj))
                 .Select(o => o.i)
-                .FirstOrDefault();
+                .DefaultIfEmpty(-1)
+                .First();
         }
 
         /// <summary>

@@ -88,12 +88,12 @@ namespace Sitecore.Web.UI.WebControls.Extensions
     }
 
     /// <summary>
-    /// Appends to the value with a comma, e.g. "a" plus "b" gives "a,b". An absent attribute also
-    /// takes the join path, so the result starts with a comma.
+    /// Appends to the value with a comma, e.g. "a" plus "b" gives "a,b". An absent or empty
+    /// attribute takes the value alone.
     /// </summary>
     internal static void AddToAttribute(this Control control, string name, string value)
     {
-      if (control.HasAttribute(name) && string.IsNullOrEmpty(control.GetAttribute(name)))
+      if (!control.HasAttribute(name) || string.IsNullOrEmpty(control.GetAttribute(name)))
       {
         control.SetAttribute(name, value);
       }

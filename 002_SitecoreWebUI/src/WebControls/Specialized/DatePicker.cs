@@ -25,7 +25,7 @@ namespace Sitecore.Web.UI.WebControls.Specialized
         public static string ClientDateFormat()
         {
             // Authenticated users get their profile culture's short date pattern; everyone else
-            // gets an ISO-like fixed format.
+            // gets an ISO-like fixed format. Both are converted to the datepicker's tokens.
             if (Context.User.IsAuthenticated)
             {
                 var info = DateTimeFormatInfo.GetInstance(Context.User.Profile.Culture);
@@ -34,7 +34,7 @@ namespace Sitecore.Web.UI.WebControls.Specialized
                     return ToClientDateFormat(info.ShortDatePattern);
                 }
             }
-            return "yyyy-MM-dd";
+            return ToClientDateFormat("yyyy-MM-dd");
         }
 
         public static string ToClientDateFormat(string serverDateFormat)

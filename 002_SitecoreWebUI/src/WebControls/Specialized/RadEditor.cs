@@ -132,11 +132,8 @@ namespace Sitecore.Web.UI.WebControls.Specialized
 
 		private void Configure()
 		{
+			// The profile is read with the rights of the request's own user, never of a user that the query names.
 			var user = SC.Context.User;
-			if (!user.IsAuthenticated)
-			{
-				user = SC.Security.Accounts.User.FromName(SC.Web.WebUtil.GetQueryString("us"), true);
-			}
 
 			using (new SC.Security.Accounts.UserSwitcher(user))
 			using (new SC.SecurityModel.SecurityEnabler())
@@ -184,7 +181,7 @@ namespace Sitecore.Web.UI.WebControls.Specialized
 		private void RenderScriptConstants()
 		{
 			var scriptManager = ScriptManager.GetCurrent(Page);
-			scriptManager.RegisterStartupScript(@"var scItemID='{0}', scLanguage = '{1}', scClientID = '{0}';".FormatWith(SC.Data.ID.Null, SC.Context.Language.Name, ClientID), this);
+			scriptManager.RegisterStartupScript(@"var scItemID='{0}', scLanguage = '{1}', scClientID = '{2}';".FormatWith(SC.Data.ID.Null, SC.Context.Language.Name, ClientID), this);
 			RemoveTelerikComponents();
 		}
 
