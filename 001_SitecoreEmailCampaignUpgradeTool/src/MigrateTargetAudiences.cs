@@ -324,11 +324,12 @@ namespace Sitecore.EmailCampaign.UpgradeTool
     {
       ContactList contactList = this.CreateContactList(role.DisplayName);
 
-      // Each user in the role is looked up as a contact by profile email; a user without a
-      // matching contact throws and stops the conversion.
+      // Each user in the role is looked up as a contact by profile email; a user without an email
+      // or a matching contact is left out, as the identifier step leaves such users.
       this.listManager.AssociateContacts(contactList, 
         this.roleRepository.GetUsersInRole(role.Name)
           .Select(c => this.contactRepository.LoadContactReadOnly(Factory.GetContactFromName(c).Profile.Email))
+          .Where(u => u != null)
           .Select(u => new ContactData() { ContactId = u.ContactId, Identifier = u.Identifiers.Identifier }));
 
       return contactList;
