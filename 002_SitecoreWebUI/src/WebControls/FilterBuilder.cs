@@ -529,9 +529,10 @@ namespace Sitecore.Web.UI.WebControls
         private void RemoveFilter(int index)
         {
             var predicates = UserPredicateCollection.Parse(PersonalizationManager.Get(this.ID + "predicates"));
-            if (predicates.Count() > index)
+            // The index is the one shown, among the filters that have a predicate.
+            if (this.GetUserPredicates(predicates).Count() > index)
             {
-                predicates.Remove(predicates.ElementAt(index));
+                predicates.Remove(this.GetUserPredicates(predicates).ElementAt(index));
             }
 
             PersonalizationManager.Set(this.ID + "predicates", JsonConvert.ToJson(predicates));

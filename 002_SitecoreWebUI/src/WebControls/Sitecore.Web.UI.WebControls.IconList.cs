@@ -19,7 +19,7 @@ namespace Sitecore.Web.UI.WebControls
   /// </summary>
   [ParseChildren(true, "Items")]  
   [Designer(typeof(ComplexControlDesigner))]
-  [ToolboxData("<{0}:IconList runat=server /></{0}:IconList>")]
+  [ToolboxData("<{0}:IconList runat=server></{0}:IconList>")]
   [PersistChildren(false)]
   public class IconList : StateDataBoundControl
   {

@@ -41,9 +41,9 @@ namespace Sitecore.Web.UI.WebControls
 
     private static void RenderMessages(Control control, IValidator validator, ValidationResult type)
     {
-      // The first message goes to data-val-{type}; later ones take letter suffixes a, b, c and so
-      // on.
-      var index = '\0';
+      // The first message goes to data-val-{type}, unless another validator's message is there;
+      // later ones take letter suffixes a, b, c and so on.
+      var index = control.HasAttribute("data-val-{0}".FormatWith(type.ToString().ToLower())) ? 'a' : '\0';
 
       if (!validator.IsValid && validator.Result != ValidationResult.Valid && validator.Result == type)
       {

@@ -69,6 +69,11 @@ namespace Sitecore.Serialization
             Assert.ArgumentNotNull(reader, "reader");
             Assert.ArgumentNotNull(serializer, "serializer");
 
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return null;
+            }
+
             var value = new Predicate();
 
             var terms = new List<ITerm>();

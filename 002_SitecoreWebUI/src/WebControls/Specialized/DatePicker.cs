@@ -168,6 +168,7 @@ namespace Sitecore.Web.UI.WebControls.Specialized
 
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             this.CssClass = "field-value";
 
             ScriptManager.GetCurrent(this.Page).RegisterDatePickerScripts(this);
