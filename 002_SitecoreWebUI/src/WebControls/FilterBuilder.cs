@@ -530,9 +530,10 @@ namespace Sitecore.Web.UI.WebControls
         {
             var predicates = UserPredicateCollection.Parse(PersonalizationManager.Get(this.ID + "predicates"));
             // The index is the one shown, among the filters that have a predicate.
-            if (this.GetUserPredicates(predicates).Count() > index)
+            var shown = this.GetUserPredicates(predicates);
+            if (shown.Count() > index)
             {
-                predicates.Remove(this.GetUserPredicates(predicates).ElementAt(index));
+                predicates.Remove(shown.ElementAt(index));
             }
 
             PersonalizationManager.Set(this.ID + "predicates", JsonConvert.ToJson(predicates));
